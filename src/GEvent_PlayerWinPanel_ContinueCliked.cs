@@ -1,0 +1,3 @@
+public class GEvent_PlayerWinPanel_ContinueCliked : GEvent<GEvent_PlayerWinPanel_ContinueCliked>
+{
+}
