@@ -81,6 +81,7 @@ public enum GDPRAnswerEnum
     NoAnswer,
     AnswerYes,
     AnswerNo,
+    NoAnswerEver,
 }
 
 [Serializable]

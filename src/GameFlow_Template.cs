@@ -9,8 +9,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Facebook.Unity;
-using Facebook.Unity.MiniJSON;
-using UnityEngine.Networking;
 
 /// <summary>
 /// Clase padre de GameFlow.

@@ -2,7 +2,7 @@ using UnityEngine;
 
 
 [System.Serializable]
-public abstract class LevelSession_Template : Data<LevelSession>
+public abstract class LevelSession_Template : Data<LevelSession>, ISerializationCallbackReceiver
 {
     [SerializeField]
     public bool NewSession;

@@ -12,8 +12,6 @@ using System;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
-using Messages;
-using DG.Tweening;
 
 public class Reward_PopUp : AdvancedPopUp
 {

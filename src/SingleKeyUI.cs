@@ -5,8 +5,6 @@
  * and stops taking clicks, and a removed key waits for the key animation time before it shows
  * again. Clicking an unselected key fires GEvent_KeyBoardKeyClicked with its data.
  */
-using DG.Tweening;
-using Messages;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -6,7 +6,6 @@ using UnityEngine.Audio;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using UnityEngine.Serialization;
 
 [AddComponentMenu("UI/TButton")]
 public class TButton : UIBehaviour ,IPointerClickHandler, IPointerDownHandler, IPointerUpHandler {
