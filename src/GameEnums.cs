@@ -325,6 +325,7 @@ public enum UnlockLevelModeEnum
     NextLevelForced,
     AllLevels,
     AfterFirst,
+    AllTheWayToAnyLevel,
 }
 
 public enum UnlockTileModeEnum
