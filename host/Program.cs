@@ -21,7 +21,7 @@ static class Program
             {
                 case "--data": data = args[i + 1]; break;
                 case "--lang": Application.systemLanguage = Enum.Parse<SystemLanguage>(args[i + 1], true); break;
-                case "--country": Application.country = args[i + 1].ToUpperInvariant(); break;
+                case "--country": EuUserCheck.Country = args[i + 1]; break;
                 default: Console.Error.WriteLine("unknown option " + args[i]); return 2;
             }
         }
@@ -65,7 +65,7 @@ static class Program
     // Every active object in hierarchy order, with its path of names.
     static IEnumerable<(GameObject go, string path)> ActiveObjects()
     {
-        var roots = Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).Select(t => t.gameObject);
+        var roots = UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).Select(t => t.gameObject);
         foreach (GameObject root in roots)
             foreach (var item in Walk(root.transform, root.name))
                 yield return item;

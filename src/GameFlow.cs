@@ -50,6 +50,8 @@ public class GameFlow : GameFlow_Template
     {
         // Copia/abre la base de datos de niveles y deja el diccionario de imágenes listo.
         Trace.Log("GF: " + NumberOfLevels + " niveles en la base de datos, diccionario: " + Image_Dictionary.name);
+        // El gestor de misiones escucha los eventos de GameFlow desde el inicio.
+        new QuestManager();
         ReadyToChangeToMenu();
     }
 

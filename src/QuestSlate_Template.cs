@@ -24,6 +24,7 @@ public class QuestSlate_Template : MonoBehaviour
     public void Initialize(QuestUIManager owner, Quest quest, int number)
     {
         screen = owner;
+        name = "QuestSlate" + number;
         Quest = quest;
         State = quest.isCollected ? QuestSlateState.Completed : quest.isCompleted ? QuestSlateState.ReadyToCollect : QuestSlateState.Active;
         string progress = string.Empty;

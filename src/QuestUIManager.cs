@@ -23,6 +23,8 @@ public class QuestUIManager : MonoBehaviour
 
     void Awake()
     {
+        // A quest tutorial does not outlive its scene.
+        OnTutorial = QuestSlate_Template.NoDrag = false;
         SlateTemplate.gameObject.SetActive(false);
         Panel.SetActive(false);
     }
@@ -66,6 +68,7 @@ public class QuestUIManager : MonoBehaviour
         OnTutorial = true;
         RectTransform button = ready.CollectButton.transform as RectTransform;
         tm.ActivateQuest2Tutorial(button, TutorialArrowStart, button);
+        if (!Tutorial.GetTutorial(second).isActive) OnTutorial = false;
     }
 
     public void Close()

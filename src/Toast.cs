@@ -48,7 +48,7 @@ public class Toast : MonoBehaviour
 
     public static void ShowToast(string text, string alias = null)
     {
-        ToastPrefab prefab = alias == null ? Settings.Prefabs.Find(p => p.IsDefault) : Settings.GetPrefab(alias);
+        ToastPrefab prefab = Settings == null ? null : alias == null ? Settings.Prefabs.Find(p => p.IsDefault) : Settings.GetPrefab(alias);
         if (prefab == null || !Pools.ContainsKey(prefab.Alias)) { Debug.LogError("Toast: no prefab with alias " + (alias ?? "Default")); return; }
         List<GameObject> copies = Pools[prefab.Alias];
         GameObject shown = copies.Find(t => t.activeSelf);
