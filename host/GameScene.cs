@@ -77,8 +77,8 @@ static class GameScene
 
         // What the end of a level shows.
         GameObject confetti = Hide(UI.Img("Confetti", c, "confetti").gameObject);
-        Fill(gc, ("PreviewEmptySprite", UI.Sprite("empty_box")), ("FreeCharacterKeySprite", UI.Sprite("free_key")),
-            ("PlayerBlocker", Hide(UI.Img("PlayerBlocker", c, "blocker").gameObject)), ("ConffetiGO", confetti),
+        Fill(gc, ("PreviewEmptySprite", UI.Sprite("empty_box")), ("ConffetiGO", confetti),
+            ("PlayerBlocker", Hide(UI.Img("PlayerBlocker", c, "blocker").gameObject)),
             ("Conffeti1", UI.Obj("Confetti1", confetti.transform).AddComponent<ParticleSystem>()),
             ("Conffeti2", UI.Obj("Confetti2", confetti.transform).AddComponent<ParticleSystem>()),
             ("Conffeti3", UI.Obj("Confetti3", confetti.transform).AddComponent<ParticleSystem>()));
