@@ -1155,7 +1155,7 @@ public abstract partial class GameFlow_Template : MonoBehaviour
             DELTA = Mathf.Abs(DELTA);
             for (int i = 0; i < DELTA; i++)
             {
-                int curr_LevelID = profile_ID - i;
+                int curr_LevelID = profile_ID - 1 - i;
                 Profile.LevelHistory.RemoveAll(x => x.Parameters.ID == curr_LevelID);
                 Trace.Log("GF: (FixDiscrepancy) Removiendo niveles: " + curr_LevelID);
             }
