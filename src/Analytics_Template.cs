@@ -1,5 +1,6 @@
 /*
- * Reports the game's analytics events, each with its values, as one "ANALYTICS:" trace line.
+ * Reports the game's analytics events, each with its values, as one "ANALYTICS:" trace line (a
+ * warning, so that it passes the log filter GameFlow sets).
  */
 using System.Text;
 
@@ -13,7 +14,7 @@ public class Analytics_Template : SingletonPersistant<Analytics_Template>
         StringBuilder line = new StringBuilder("ANALYTICS: " + eventName);
         for (int k = 0; k + 1 < values.Length; k += 2)
             line.Append(' ').Append(values[k]).Append('=').Append(values[k + 1]);
-        Trace.Log(line.ToString());
+        Trace.LogWarning(line.ToString());
     }
 
     public void LevelAborted(int tile, int level, int levelID, int coinsGained)
