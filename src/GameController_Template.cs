@@ -71,7 +71,11 @@ public abstract class GameController_Template : MonoBehaviour
 
     public virtual void PlayerBackToMenu()
     {
-        GameFlow_Template.i.BackToMenu(GameFlow_Template.i.GB_BackFromGameDiscardsSession);
+        GameFlow gf = GameFlow_Template.i;
+        // A session BackToMenu finishes (not kept) is a level given up: it must not count as won.
+        if (!gf.GB_SessionPersists || gf.GB_BackFromGameDiscardsSession)
+            gf.CurrentSession.PlayerCannotWin = true;
+        gf.BackToMenu(gf.GB_BackFromGameDiscardsSession);
     }
 
     public virtual void LevelFinished()
