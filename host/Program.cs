@@ -85,7 +85,7 @@ static class Program
     {
         GameObject go = ActiveObjects().Select(x => x.go).FirstOrDefault(g => g.name == name);
         if (go == null) { Console.WriteLine("tap: no active object named " + name); return; }
-        var data = new PointerEventData(null);
+        var data = new PointerEventData();
         foreach (var h in go.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
         foreach (var h in go.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);
         foreach (var h in go.GetComponents<IPointerClickHandler>()) h.OnPointerClick(data);

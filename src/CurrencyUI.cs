@@ -15,7 +15,6 @@ public class CurrencyUI : MonoBehaviour
 
     [SerializeField] string Currency;
     [SerializeField] Text AmountText;
-    [SerializeField] Transform animationTarget;
 
     int shown;
     Coroutine counting;
@@ -23,7 +22,7 @@ public class CurrencyUI : MonoBehaviour
 
     public Transform AnimationTarget
     {
-        get { return animationTarget != null ? animationTarget : transform; }
+        get { return transform; }
     }
 
     int Current

@@ -1,11 +1,10 @@
 /*
- * A pair of whole numbers (a position on a grid) that JsonUtility can keep.
+ * The type of a field of QuestProfile (a position on a grid); nothing reads or writes its parts, so
+ * it declares none.
  */
 using System;
 
 [Serializable]
 public struct IntVector
 {
-	public int x;
-	public int y;
 }

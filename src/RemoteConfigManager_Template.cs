@@ -11,13 +11,12 @@ public class RemoteConfigManager_Template : MonoBehaviour
     public static event GenericHandler OnUpdated;
 
     static Dictionary<string, int> values;
-    static Dictionary<string, RCValueSource_ex> sources;
 
     protected virtual void Start()
     {
         LoadDefaults();
         foreach (KeyValuePair<string, int> v in values)
-            Trace.Log("RemoteConfig: " + v.Key + " = " + v.Value + " (" + sources[v.Key] + ")");
+            Trace.Log("RemoteConfig: " + v.Key + " = " + v.Value + " (" + RCValueSource_ex.DefaultValue + ")");
         if (OnUpdated != null)
             OnUpdated();
     }
@@ -25,7 +24,6 @@ public class RemoteConfigManager_Template : MonoBehaviour
     static void LoadDefaults()
     {
         values = new Dictionary<string, int>();
-        sources = new Dictionary<string, RCValueSource_ex>();
         RemoteConfigDefaults defaults = Resources.Load<RemoteConfigDefaults>("RemoteConfigDefaults");
         if (defaults == null)
         {
@@ -33,28 +31,14 @@ public class RemoteConfigManager_Template : MonoBehaviour
             return;
         }
         foreach (RemoteConfigValue v in defaults.Values)
-        {
             values[v.Key] = v.Value;
-            sources[v.Key] = RCValueSource_ex.DefaultValue;
-        }
     }
 
-    /// <summary>
-    /// De dónde viene el valor de la clave.
-    /// </summary>
-    public static RCValueSource_ex Source(string key)
-    {
-        GetInt(key);
-        return sources[key];
-    }
 
     protected static int GetInt(string key)
     {
         if (values == null) LoadDefaults();
         int value;
-        if (values.TryGetValue(key, out value)) return value;
-
-        sources[key] = RCValueSource_ex.StaticValue;
-        return 0;
+        return values.TryGetValue(key, out value) ? value : 0;
     }
 }

@@ -4,12 +4,11 @@
  * (SerializedCurrencyDictionary, ImageSerDic, ...) give it its types.
  */
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
 [Serializable]
-public class SerializableDictionary<TKey, TValue> : DrawableDictionary, IDictionary<TKey, TValue>, ISerializationCallbackReceiver
+public class SerializableDictionary<TKey, TValue> : DrawableDictionary, ISerializationCallbackReceiver
 {
 	[NonSerialized]
 	protected Dictionary<TKey, TValue> _dict;
@@ -33,26 +32,13 @@ public class SerializableDictionary<TKey, TValue> : DrawableDictionary, IDiction
 	public ICollection<TValue> Values { get { return Dict.Values; } }
 	public void Add(TKey key, TValue value) { Dict.Add(key, value); }
 	public bool ContainsKey(TKey key) { return Dict.ContainsKey(key); }
-	public bool Remove(TKey key) { return Dict.Remove(key); }
 	public bool TryGetValue(TKey key, out TValue value) { return Dict.TryGetValue(key, out value); }
-	public void Clear() { Dict.Clear(); }
 
 	public TValue this[TKey key]
 	{
 		get { return Dict[key]; }
 		set { Dict[key] = value; }
 	}
-
-	ICollection<KeyValuePair<TKey, TValue>> Pairs { get { return Dict; } }
-	void ICollection<KeyValuePair<TKey, TValue>>.Add(KeyValuePair<TKey, TValue> item) { Pairs.Add(item); }
-	bool ICollection<KeyValuePair<TKey, TValue>>.Contains(KeyValuePair<TKey, TValue> item) { return Pairs.Contains(item); }
-	void ICollection<KeyValuePair<TKey, TValue>>.CopyTo(KeyValuePair<TKey, TValue>[] array, int arrayIndex) { Pairs.CopyTo(array, arrayIndex); }
-	bool ICollection<KeyValuePair<TKey, TValue>>.Remove(KeyValuePair<TKey, TValue> item) { return Pairs.Remove(item); }
-	bool ICollection<KeyValuePair<TKey, TValue>>.IsReadOnly { get { return false; } }
-
-	public Dictionary<TKey, TValue>.Enumerator GetEnumerator() { return Dict.GetEnumerator(); }
-	IEnumerator IEnumerable.GetEnumerator() { return Dict.GetEnumerator(); }
-	IEnumerator<KeyValuePair<TKey, TValue>> IEnumerable<KeyValuePair<TKey, TValue>>.GetEnumerator() { return Dict.GetEnumerator(); }
 
 	void ISerializationCallbackReceiver.OnAfterDeserialize()
 	{

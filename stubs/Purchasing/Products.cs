@@ -2,17 +2,13 @@
 // purchase event and the enums of the purchasing API.
 namespace UnityEngine.Purchasing
 {
-	public enum ProductType { Consumable, NonConsumable, Subscription }
+	public enum ProductType { Consumable, NonConsumable }
 
-	public enum PurchaseProcessingResult { Complete, Pending }
+	public enum PurchaseProcessingResult { Complete }
 
-	public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
+	public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable }
 
-	public enum PurchaseFailureReason
-	{
-		PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid,
-		UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown
-	}
+	public enum PurchaseFailureReason { PurchasingUnavailable, PaymentDeclined }
 
 	public class ProductDefinition
 	{

@@ -35,7 +35,7 @@ namespace UnityEngine
         AnimationClip m_Playing;
         float m_Time;
 
-        public RuntimeAnimatorController runtimeAnimatorController { get { return m_Controller; } set { m_Controller = value; } }
+        public RuntimeAnimatorController runtimeAnimatorController { get { return m_Controller; } }
         public float speed { get { return m_Speed; } set { m_Speed = value; } }
 
         public void AddClip(string clipName, float length, string eventAtEnd = null, string startsOn = null)

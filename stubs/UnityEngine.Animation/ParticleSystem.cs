@@ -1,18 +1,9 @@
-// Stand-in for UnityEngine.ParticleSystem: no particles are drawn; a system plays (with its child
-// systems, as Play does by default) for its duration on the scaled frame clock.
+// Stand-in for UnityEngine.ParticleSystem: a plain stand-in, no particles are drawn and nothing reads
+// whether a system plays, so Play has nothing to do.
 namespace UnityEngine
 {
     public sealed class ParticleSystem : Component
     {
-        float m_Start = float.NegativeInfinity;
-
-        // Seconds one cycle of emission lasts (Unity's main.duration, 5 by default).
-        public float duration = 5f;
-        public bool isPlaying { get { return Time.time - m_Start < duration; } }
-
-        public void Play()
-        {
-            foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>(true)) p.m_Start = Time.time;
-        }
+        public void Play() { }
     }
 }

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine's AudioClip and AudioSource and UnityEngine.Audio's AudioMixerGroup. There
 // is no sound device: a sound lasts its clip's length / pitch seconds of the unscaled frame clock
-// (Time.unscaledTime), and every Play/PlayOneShot records "sound: <clip> volume=<v>" for the host.
+// (Time.unscaledTime), and every PlayOneShot records "sound: <clip> volume=<v>" for the host.
 using System;
 using System.Globalization;
 using UnityEngine.Audio;
@@ -23,24 +23,14 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1, pitch = 1;
         public AudioMixerGroup outputAudioMixerGroup;
-        float m_Start = -1, m_ShotsEnd;
+        float m_ShotsEnd;
 
-        // Seconds of clip played since Play (-1 start: not playing); pitch 2 plays twice as fast.
-        float Played { get { return (Time.unscaledTime - m_Start) * Math.Abs(pitch); } }
-        bool ClipPlaying { get { return m_Start >= 0 && clip != null && Played < clip.length; } }
+        // One-shots play over one another; the source plays while any of them does (pitch 2 plays
+        // twice as fast).
+        public bool isPlaying { get { return Time.unscaledTime < m_ShotsEnd; } }
 
-        // One-shots play over one another and over the clip; the source plays while any of them does.
-        public bool isPlaying { get { return ClipPlaying || Time.unscaledTime < m_ShotsEnd; } }
-
-        // The position in the clip started with Play; one-shots leave it at 0, as in Unity.
-        public float time { get { return ClipPlaying ? Played : 0; } }
-
-        public void Play()
-        {
-            if (clip == null) return;
-            m_Start = Time.unscaledTime;
-            Record(clip, volume);
-        }
+        // The position in the clip: the game plays one-shots only, and they leave it at 0, as in Unity.
+        public float time { get { return 0; } }
 
         public void PlayOneShot(AudioClip clip)
         {
@@ -48,7 +38,7 @@ namespace UnityEngine
             Record(clip, volume);
         }
 
-        public void Stop() { m_Start = -1; m_ShotsEnd = 0; }
+        public void Stop() { m_ShotsEnd = 0; }
 
         static void Record(AudioClip clip, float v) { Engine.Record("sound", clip.name + " volume=" + v.ToString("0.##", CultureInfo.InvariantCulture)); }
     }

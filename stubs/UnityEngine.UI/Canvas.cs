@@ -2,7 +2,7 @@
 // (the alpha of a group of UI elements). Nothing is drawn; the host reads these values.
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera }
 
     [RequireComponent(typeof(RectTransform))]
     public sealed class Canvas : Behaviour

@@ -1,28 +1,28 @@
 // Stand-in for UnityEngine.UI.Text and the text layout types (TextGenerator, UICharInfo, UILineInfo,
 // TextAnchor, FontStyle, HorizontalWrapMode, VerticalWrapMode). There is no font rasterizer: each
 // mesh rebuild lays the text out in a monospace grid, a character fontSize * 0.6 wide and a line
-// fontSize * lineSpacing high, wrapping at spaces inside the RectTransform's rect, and reports it in
-// pixels (units times the canvas scaleFactor) relative to the pivot, as Unity's generator does.
+// fontSize * lineSpacing high, from the upper left corner of the RectTransform's rect, wrapping at
+// spaces and dropping the lines below the rect (the alignment and overflow modes that the game's
+// texts keep: nothing sets others), and reports it in pixels (units times the canvas scaleFactor)
+// relative to the pivot, as Unity's generator does.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-    public enum HorizontalWrapMode { Wrap, Overflow }
-    public enum VerticalWrapMode { Truncate, Overflow }
+    public enum TextAnchor { UpperLeft }
+    public enum FontStyle { Normal }
+    public enum HorizontalWrapMode { Wrap }
+    public enum VerticalWrapMode { Truncate }
 
     public struct UICharInfo
     {
         public Vector2 cursorPos;
-        public float charWidth;
     }
 
     public struct UILineInfo
     {
         public int startCharIdx;
         public int height;
-        public float topY;
     }
 
     public sealed class TextGenerator
@@ -34,14 +34,14 @@ namespace UnityEngine
         public UICharInfo[] GetCharactersArray() { return m_Chars.ToArray(); }
         public UILineInfo[] GetLinesArray() { return m_Lines.ToArray(); }
 
-        // Lays s out in r; false when it does not fit (lines below the rect, or without wrapping a
-        // line wider than it). Truncating drops the lines below the rect and their characters.
-        internal bool Populate(string s, int size, float spacing, Rect r, TextAnchor anchor, bool wrap, bool truncate, float scale)
+        // Lays s out in r; false when it does not fit (lines below the rect, which are dropped with
+        // their characters).
+        internal bool Populate(string s, int size, float spacing, Rect r, float scale)
         {
             m_Chars.Clear();
             m_Lines.Clear();
             float cw = size * 0.6f, lh = size * spacing;
-            int cols = wrap ? Mathf.Max(1, (int)(r.width / cw)) : int.MaxValue;
+            int cols = Mathf.Max(1, (int)(r.width / cw));
             var starts = new List<int> { 0 };
             for (int i = 0, col = 0, space = -1; i < s.Length; i++)
             {
@@ -58,18 +58,14 @@ namespace UnityEngine
             }
             int shown = starts.Count;
             bool fits = shown * lh <= r.height;
-            if (truncate) while (shown > 0 && shown * lh > r.height) shown--;
-            int column = (int)anchor % 3, row = (int)anchor / 3;
-            float top = r.yMax - (r.height - shown * lh) * row / 2f;
+            while (shown > 0 && shown * lh > r.height) shown--;
             for (int k = 0; k < shown; k++)
             {
                 int a = starts[k], e = k + 1 < starts.Count ? starts[k + 1] : s.Length;
-                int len = e - a - (e > a && s[e - 1] == '\n' ? 1 : 0);
-                fits &= wrap || len * cw <= r.width;
-                float x = r.xMin + (r.width - len * cw) * column / 2f, y = top - k * lh;
-                m_Lines.Add(new UILineInfo { startCharIdx = a, height = Mathf.RoundToInt(lh * scale), topY = y * scale });
+                float x = r.xMin, y = r.yMax - k * lh;
+                m_Lines.Add(new UILineInfo { startCharIdx = a, height = Mathf.RoundToInt(lh * scale) });
                 for (int i = a; i < e; i++)
-                    m_Chars.Add(new UICharInfo { cursorPos = new Vector2(x + (i - a) * cw, y) * scale, charWidth = s[i] == '\n' ? 0 : cw * scale });
+                    m_Chars.Add(new UICharInfo { cursorPos = new Vector2(x + (i - a) * cw, y) * scale });
             }
             return fits;
         }
@@ -113,9 +109,8 @@ namespace UnityEngine.UI
         {
             Canvas c = canvas;
             float scale = c != null ? c.scaleFactor : 1;
-            bool wrap = m_HorizontalOverflow == HorizontalWrapMode.Wrap, cut = m_VerticalOverflow == VerticalWrapMode.Truncate;
             int size = m_BestFit ? m_MaxSize : m_FontSize;
-            while (!cachedTextGenerator.Populate(m_Text, size, m_LineSpacing, rectTransform.rect, m_Alignment, wrap, cut, scale) && m_BestFit && size > m_MinSize) size--;
+            while (!cachedTextGenerator.Populate(m_Text, size, m_LineSpacing, rectTransform.rect, scale) && m_BestFit && size > m_MinSize) size--;
             toFill.Clear();
             toFill.AddQuads(cachedTextGenerator.characterCount);
         }

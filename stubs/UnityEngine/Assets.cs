@@ -8,7 +8,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+    public enum TextureFormat { RGB24 = 3 }
 
     public class Texture : Object
     {
@@ -18,48 +18,29 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        readonly TextureFormat format;
-        readonly Color32[] pixels;
-
-        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
+        /// RGB24 is the one format the game asks for (EncodeToPNG writes RGB). A texture starts black.
         public Texture2D(int width, int height, TextureFormat format, bool mipChain)
         {
-            this.width = width; this.height = height; this.format = format;
-            pixels = new Color32[width * height];
+            this.width = width; this.height = height;
         }
 
-        /// Copies the screen's rectangle to (destX, destY); the stand-in screen is blank (opaque black).
-        public void ReadPixels(Rect source, int destX, int destY)
-        {
-            for (int y = 0; y < (int)source.height && destY + y < height; y++)
-                for (int x = 0; x < (int)source.width && destX + x < width; x++)
-                    pixels[(destY + y) * width + destX + x] = new Color32(0, 0, 0, 255);
-        }
+        /// Copies the screen's rectangle to (destX, destY): the stand-in screen is blank (black), so the
+        /// black texture stays as it is.
+        public void ReadPixels(Rect source, int destX, int destY) { }
         /// Uploads to the graphics card in Unity; the stand-in has none, its pixels are already current.
         public void Apply() { }
 
+        /// A real PNG of the black pixels: each row is a filter byte 0 and three 0 bytes a pixel.
         public byte[] EncodeToPNG()
         {
-            bool alpha = format != TextureFormat.RGB24;
-            int channels = alpha ? 4 : 3;
-            var raw = new MemoryStream();
-            for (int y = height - 1; y >= 0; y--)
-            {
-                raw.WriteByte(0);
-                for (int x = 0; x < width; x++)
-                {
-                    var p = pixels[y * width + x];
-                    raw.WriteByte(p.r); raw.WriteByte(p.g); raw.WriteByte(p.b);
-                    if (alpha) raw.WriteByte(p.a);
-                }
-            }
+            byte[] raw = new byte[height * (1 + 3 * width)];
             var packed = new MemoryStream();
-            using (var z = new ZLibStream(packed, CompressionLevel.Optimal, true)) raw.WriteTo(z);
+            using (var z = new ZLibStream(packed, CompressionLevel.Optimal, true)) z.Write(raw, 0, raw.Length);
             var png = new MemoryStream();
             png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
             var header = new MemoryStream();
             WriteInt(header, width); WriteInt(header, height);
-            header.Write(new byte[] { 8, (byte)(alpha ? 6 : 2), 0, 0, 0 }, 0, 5);
+            header.Write(new byte[] { 8, 2, 0, 0, 0 }, 0, 5);
             Chunk(png, "IHDR", header.ToArray());
             Chunk(png, "IDAT", packed.ToArray());
             Chunk(png, "IEND", new byte[0]);
@@ -114,7 +95,6 @@ namespace UnityEngine
         Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian,
         Faroese, Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian, Japanese, Korean,
         Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian,
-        Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown,
-        Hugarian = Hungarian
+        Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown
     }
 }

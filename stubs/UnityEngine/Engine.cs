@@ -21,13 +21,13 @@ namespace UnityEngine
         internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
         static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
         static int deferDepth;
-        internal static bool quitRequested, endOfFrame;
+        internal static bool endOfFrame;
 
         /// Seconds of game time that one RunFrame advances (before Time.timeScale).
         public static float FrameTime = 1f / 30f;
         /// Whether the device is online; Application.internetReachability follows it.
         public static bool Online = true;
-        /// True once Quit has run (Application.Quit asks for it at the end of the frame).
+        /// True once Quit has run.
         public static bool HasQuit { get; private set; }
 
         public static void Start(string dataPath, string persistentDataPath)
@@ -36,7 +36,7 @@ namespace UnityEngine
             foreach (var go in objects) go.destroyed = true;
             objects.Clear(); behaviours.Clear(); pendingDestroy.Clear(); pendingOps.Clear(); deferred.Clear();
             records.Clear(); pressed.Clear(); keysDown.Clear();
-            deferDepth = 0; quitRequested = false; HasQuit = false;
+            deferDepth = 0; HasQuit = false;
             Application.dataPath = dataPath;
             Application.persistentDataPath = persistentDataPath;
             Application.temporaryCachePath = System.IO.Path.Combine(persistentDataPath, "Cache");
@@ -88,7 +88,6 @@ namespace UnityEngine
             endOfFrame = false;
             foreach (var p in pendingDestroy.ToArray())
                 if (p.Value <= Time.time) { pendingDestroy.Remove(p); if (p.Key) p.Key.DestroyNow(); }
-            if (quitRequested) Quit();
         }
 
         static void Each(Action<Behaviour> a) { foreach (var b in behaviours.ToArray()) if (b.isOn && b.started) a(b); }
@@ -210,11 +209,10 @@ namespace UnityEngine
     public static class Input
     {
         public static bool GetKeyDown(KeyCode key) { return Engine.keysDown.Contains(key); }
-        public static bool GetKey(KeyCode key) { return Engine.keysDown.Contains(key); }
     }
 
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32
+        Escape = 27
     }
 }

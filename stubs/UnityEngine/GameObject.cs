@@ -7,7 +7,6 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
     public sealed class GameObject : Object
     {
@@ -17,7 +16,6 @@ namespace UnityEngine
         internal int sceneHandle;
         public string tag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, new Type[0]) { }
         public GameObject(string name, params Type[] components)
         {
@@ -56,8 +54,7 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var t in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-                    if (t != null && GetComponent(t) == null) AddComponent(t);
+                if (GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
             if (type == typeof(RectTransform))
             {
                 if (transform is RectTransform) return transform;
@@ -96,23 +93,16 @@ namespace UnityEngine
         public T[] GetComponentsInParent<T>(bool includeInactive = false) { return GetComponentsInParent(typeof(T), includeInactive).Cast<T>().ToArray(); }
         public Component[] GetComponentsInParent(Type type, bool includeInactive = false) { return Up(includeInactive).SelectMany(g => g.GetComponents(type)).ToArray(); }
 
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        public void SendMessage(string methodName)
         {
             if (!activeInHierarchy) return;
             bool received = false;
             foreach (var c in components.ToArray())
-                if (c is Behaviour && c) received |= Engine.Send(c, methodName, value, true);
-            if (!received && options == SendMessageOptions.RequireReceiver)
+                if (c is Behaviour && c) received |= Engine.Send(c, methodName, null, true);
+            if (!received)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 
-        public static GameObject Find(string name)
-        {
-            return Engine.objects.FirstOrDefault(g => g && g.activeInHierarchy && g.name == name);
-        }
 
         internal override void DestroyNow()
         {
@@ -141,15 +131,9 @@ namespace UnityEngine
         public bool CompareTag(string t) { return gameObject_.tag == t; }
 
         public T GetComponent<T>() { return gameObject_.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return gameObject_.GetComponent(type); }
-        public T[] GetComponents<T>() { return gameObject_.GetComponents<T>(); }
-        public T GetComponentInChildren<T>(bool includeInactive = false) { return gameObject_.GetComponentInChildren<T>(includeInactive); }
-        public Component GetComponentInChildren(Type type, bool includeInactive = false) { return gameObject_.GetComponentInChildren(type, includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObject_.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>(bool includeInactive = false) { return gameObject_.GetComponentInParent<T>(includeInactive); }
-        public Component GetComponentInParent(Type type, bool includeInactive = false) { return gameObject_.GetComponentInParent(type, includeInactive); }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) { return gameObject_.GetComponentsInParent<T>(includeInactive); }
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { gameObject_.SendMessage(methodName, value, options); }
+        public void SendMessage(string methodName) { gameObject_.SendMessage(methodName); }
 
         internal override void DestroyNow()
         {

@@ -166,14 +166,6 @@ namespace UnityEngine
             else WriteObject(w, v ?? Serializer.Create(t), depth);
         }
 
-        public static T FromJson<T>(string json) { return (T)FromJson(json, typeof(T)); }
-        public static object FromJson(string json, Type type)
-        {
-            if (string.IsNullOrEmpty(json)) return null;
-            object o = Serializer.Create(type);
-            FromJsonOverwrite(json, o);
-            return o;
-        }
         public static void FromJsonOverwrite(string json, object objectToOverwrite)
         {
             if (string.IsNullOrEmpty(json)) return;

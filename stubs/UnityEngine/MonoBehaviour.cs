@@ -23,7 +23,6 @@ namespace UnityEngine
             return c;
         }
         public void StopCoroutine(Coroutine routine) { routine?.Stop(); }
-        public void StopCoroutine(IEnumerator routine) { routines.Find(c => c.Runs(routine))?.Stop(); }
         public void StopAllCoroutines() { foreach (var c in routines.ToArray()) c.Stop(); }
         internal override void StopRoutines() { StopAllCoroutines(); }
     }
@@ -41,7 +40,6 @@ namespace UnityEngine
         internal bool done;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine) { this.owner = owner; this.routine = routine; }
-        internal bool Runs(IEnumerator r) { return routine == r; }
         internal bool AtEndOfFrame { get { return waiting is WaitForEndOfFrame; } }
 
         internal void Stop() { done = true; owner.routines.Remove(this); }
@@ -132,13 +130,11 @@ namespace UnityEngine
         internal Action finish;
         bool isDone_;
         public bool isDone { get { return isDone_; } }
-        public float progress { get; internal set; }
         public bool allowSceneActivation { get; set; } = true;
 
         internal void Complete()
         {
             finish?.Invoke();
-            progress = 1;
             isDone_ = true;
         }
     }

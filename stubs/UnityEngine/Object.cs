@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Object and ScriptableObject: names, instance ids, the "destroyed is null"
+// Stand-in for UnityEngine.Object and ScriptableObject: names, the "destroyed is null"
 // comparison, Instantiate (cloning a hierarchy and pointing its inner references at the clone),
 // Destroy/DestroyImmediate, DontDestroyOnLoad and FindObjectOfType(s).
 using System;
@@ -9,13 +9,10 @@ namespace UnityEngine
 {
     public class Object
     {
-        static int lastId;
-        readonly int id = ++lastId;
         string _name = "";
         internal bool destroyed;
 
         public virtual string name { get { return _name; } set { _name = value; } }
-        public int GetInstanceID() { return id; }
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
         static bool Alive(Object o) { return !ReferenceEquals(o, null) && !o.destroyed; }
@@ -27,18 +24,7 @@ namespace UnityEngine
         }
         public static bool operator !=(Object a, Object b) { return !(a == b); }
 
-        public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null, false, null, null); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Clone(original, parent, false, null, null); }
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Clone(original, parent, worldPositionStays, null, null); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Clone(original, null, true, position, rotation); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Clone(original, parent, true, position, rotation); }
-        public static Object Instantiate(Object original) { return Clone(original, null, false, null, null); }
-        public static Object Instantiate(Object original, Transform parent) { return Clone(original, parent, false, null, null); }
-        public static Object Instantiate(Object original, Transform parent, bool worldPositionStays) { return Clone(original, parent, worldPositionStays, null, null); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, null, true, position, rotation); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) { return Clone(original, parent, true, position, rotation); }
-
-        static Object Clone(Object original, Transform parent, bool worldStays, Vector3? position, Quaternion? rotation)
+        public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject source = original as GameObject ?? (original as Component)?.gameObject;
@@ -48,7 +34,7 @@ namespace UnityEngine
                 Serializer.CopyFields(original, copy, o => o);
                 copy.name = original.name + "(Clone)";
                 (copy as ScriptableObject)?.Wake();
-                return copy;
+                return (T)copy;
             }
             var map = new Dictionary<Object, Object>();
             Engine.BeginDefer();
@@ -56,13 +42,11 @@ namespace UnityEngine
             {
                 GameObject clone = CloneTree(source, map);
                 clone.name = source.name + "(Clone)";
-                Transform t = clone.transform;
-                t.SetParent(parent, worldStays);
-                if (position.HasValue) { t.position = position.Value; t.rotation = rotation.Value; }
+                clone.transform.SetParent(parent, false);
                 foreach (var pair in map)
                     if (pair.Key is Component && !(pair.Key is Transform))
                         Serializer.CopyFields(pair.Key, pair.Value, o => o != null && map.TryGetValue(o, out var c) ? c : o);
-                return map[original];
+                return (T)map[original];
             }
             finally { Engine.EndDefer(); }
         }
@@ -97,7 +81,6 @@ namespace UnityEngine
             if (obj) Engine.pendingDestroy.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
         }
         public static void DestroyObject(Object obj) { Destroy(obj, 0f); }
-        public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
         public static void DestroyImmediate(Object obj) { if (obj) obj.DestroyNow(); }
 
         internal virtual void DestroyNow() { destroyed = true; }
@@ -137,8 +120,6 @@ namespace UnityEngine
             so.Wake();
             return so;
         }
-        public static ScriptableObject CreateInstance(string className) { return CreateInstance(Serializer.FindType(className, typeof(ScriptableObject))); }
-
         internal void Wake()
         {
             Engine.Send(this, "Awake");

@@ -65,7 +65,6 @@ namespace UnityEngine
             return so;
         }
 
-        public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
         public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
         public static ResourceRequest LoadAsync(string path, Type type)
         {
@@ -107,27 +106,21 @@ namespace UnityEngine
         public TextAsset(string text) { data = Encoding.UTF8.GetBytes(text); }
         internal TextAsset(byte[] bytes) { data = bytes; }
         public string text { get { return Encoding.UTF8.GetString(data).TrimStart('\uFEFF'); } }
-        public byte[] bytes { get { return data; } }
         public override string ToString() { return text; }
     }
 
     /// Reads local addresses at once: "file://PATH", and "jar:file://A!/B" as the file B inside the folder A.
     public class WWW : IDisposable
     {
-        public string url { get; private set; }
         public byte[] bytes { get; private set; } = new byte[0];
-        public string error { get; private set; }
         public bool isDone { get { return true; } }
-        public string text { get { return Encoding.UTF8.GetString(bytes); } }
 
         public WWW(string url)
         {
-            this.url = url;
             string path = url;
             if (path.StartsWith("jar:")) path = path.Substring(4).Replace("!/", "/");
             if (path.StartsWith("file://")) path = path.Substring(7);
-            try { bytes = File.ReadAllBytes(path); }
-            catch (Exception e) { error = e.Message; }
+            if (File.Exists(path)) bytes = File.ReadAllBytes(path);
         }
         public void Dispose() { }
     }

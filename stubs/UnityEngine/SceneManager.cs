@@ -14,18 +14,11 @@ namespace UnityEngine.SceneManagement
         internal Scene(int handle) { this.handle = handle; }
         internal SceneManager.Loaded Info { get { int h = handle; return SceneManager.loaded.FirstOrDefault(s => s.handle == h); } }
         public string name { get { return handle == SceneManager.DontDestroyHandle ? "DontDestroyOnLoad" : Info?.name; } }
-        public int buildIndex { get { return Info?.buildIndex ?? -1; } }
-        public bool isLoaded { get { return Info != null; } }
-        public GameObject[] GetRootGameObjects()
-        {
-            int h = handle;
-            return Engine.objects.Where(g => g.transform.parent == null && g.sceneHandle == h && !g.isAsset).ToArray();
-        }
     }
 
     public static class SceneManager
     {
-        internal class Loaded { public int handle, buildIndex; public string name; }
+        internal class Loaded { public int handle; public string name; }
         class Request { public int index; public LoadSceneMode mode; public AsyncOperation op; }
 
         internal const int DontDestroyHandle = -1;
@@ -37,7 +30,7 @@ namespace UnityEngine.SceneManagement
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
         public static event Action<Scene, Scene> activeSceneChanged;
 
-        /// Host side: the builder creates the scene's objects; build index = registration order.
+        /// Host side: the builder creates the scene's objects.
         public static void RegisterScene(string name, Action build)
         {
             registered.RemoveAll(r => r.Key == name);
@@ -48,12 +41,12 @@ namespace UnityEngine.SceneManagement
         {
             registered.Clear(); loaded.Clear(); requests.Clear();
             lastHandle = buildingHandle = 0;
-            activeHandle = NewScene("", -1).handle;
+            activeHandle = NewScene("").handle;
             sceneLoaded = null; activeSceneChanged = null;
         }
-        static Loaded NewScene(string name, int index)
+        static Loaded NewScene(string name)
         {
-            var s = new Loaded { handle = ++lastHandle, name = name, buildIndex = index };
+            var s = new Loaded { handle = ++lastHandle, name = name };
             loaded.Add(s);
             return s;
         }
@@ -86,7 +79,7 @@ namespace UnityEngine.SceneManagement
             for (int n = requests.Count; n > 0; n--)
             {
                 var r = requests[0];
-                if (!r.op.allowSceneActivation) { r.op.progress = 0.9f; return; }
+                if (!r.op.allowSceneActivation) return;
                 requests.RemoveAt(0);
                 Load(r.index, r.mode);
                 r.op.Complete();
@@ -102,7 +95,7 @@ namespace UnityEngine.SceneManagement
                     if (go && go.transform.parent == null && go.sceneHandle != DontDestroyHandle) go.DestroyNow();
                 loaded.Clear();
             }
-            var scene = NewScene(registered[index].Key, index);
+            var scene = NewScene(registered[index].Key);
             if (mode == LoadSceneMode.Single) activeHandle = scene.handle;
             int outer = buildingHandle;
             buildingHandle = scene.handle;

@@ -15,14 +15,13 @@ namespace UnityEngine
         Vector3 localScale_ = Vector3.one;
         Quaternion localRotation_ = Quaternion.identity;
 
-        public Transform parent { get { return parent_; } set { SetParent(value); } }
+        public Transform parent { get { return parent_; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
         public virtual Vector3 localPosition { get { return localPosition_; } set { localPosition_ = value; } }
         public Vector3 localScale { get { return localScale_; } set { localScale_ = value; } }
-        public Quaternion localRotation { get { return localRotation_; } set { localRotation_ = value; } }
         public Vector3 lossyScale { get { return parent_ == null ? localScale_ : Vector3.Scale(parent_.lossyScale, localScale_); } }
         public Vector3 position
         {
@@ -34,7 +33,6 @@ namespace UnityEngine
             get { return parent_ == null ? localRotation_ : parent_.rotation * localRotation_; }
             set { localRotation_ = parent_ == null ? value : Quaternion.Inverse(parent_.rotation) * value; }
         }
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 
         static Vector3 Div(Vector3 a, Vector3 b)
         {
@@ -72,7 +70,6 @@ namespace UnityEngine
             return t;
         }
 
-        public int GetSiblingIndex() { return parent_ == null ? 0 : parent_.children.IndexOf(this); }
         public void SetSiblingIndex(int index)
         {
             if (parent_ == null) return;
@@ -81,8 +78,6 @@ namespace UnityEngine
             list.Insert(Mathf.Clamp(index, 0, list.Count), this);
         }
         public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-
         internal virtual void CopyLocal(Transform t)
         {
             localPosition_ = t.localPosition_;

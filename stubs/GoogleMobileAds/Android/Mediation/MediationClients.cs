@@ -1,5 +1,5 @@
 // Stand-in for the Google Mobile Ads mediation adapters' Android clients
-// (GoogleMobileAds.Android.Mediation.*): each keeps the consent it is given, readable, and records it.
+// (GoogleMobileAds.Android.Mediation.*): each records the consent it is given.
 using GoogleMobileAds.Common.Mediation.AppLovin;
 using GoogleMobileAds.Common.Mediation.IronSource;
 using GoogleMobileAds.Common.Mediation.Tapjoy;
@@ -12,25 +12,18 @@ namespace GoogleMobileAds.Android.Mediation.AppLovin
 	{
 		public static AppLovinClient Instance { get; } = new AppLovinClient();
 
-		public bool Initialized { get; private set; }
-		public bool? HasUserConsent { get; private set; }
-		public bool? IsAgeRestrictedUser { get; private set; }
-
 		public void Initialize()
 		{
-			Initialized = true;
 			Engine.Record("ad", "AppLovin initialized");
 		}
 
 		public void SetHasUserConsent(bool hasUserConsent)
 		{
-			HasUserConsent = hasUserConsent;
 			Engine.Record("ad", "consent AppLovin has user consent=" + hasUserConsent);
 		}
 
 		public void SetIsAgeRestrictedUser(bool isAgeRestrictedUser)
 		{
-			IsAgeRestrictedUser = isAgeRestrictedUser;
 			Engine.Record("ad", "consent AppLovin age restricted=" + isAgeRestrictedUser);
 		}
 	}
@@ -42,11 +35,8 @@ namespace GoogleMobileAds.Android.Mediation.IronSource
 	{
 		public static IronSourceClient Instance { get; } = new IronSourceClient();
 
-		public bool? Consent { get; private set; }
-
 		public void SetConsent(bool consent)
 		{
-			Consent = consent;
 			Engine.Record("ad", "consent IronSource consent=" + consent);
 		}
 	}
@@ -58,18 +48,13 @@ namespace GoogleMobileAds.Android.Mediation.Tapjoy
 	{
 		public static TapjoyClient Instance { get; } = new TapjoyClient();
 
-		public string UserConsent { get; private set; }
-		public bool? SubjectToGdpr { get; private set; }
-
 		public void SetUserConsent(string consentString)
 		{
-			UserConsent = consentString;
 			Engine.Record("ad", "consent Tapjoy user consent=" + consentString);
 		}
 
 		public void SubjectToGDPR(bool gdprApplicability)
 		{
-			SubjectToGdpr = gdprApplicability;
 			Engine.Record("ad", "consent Tapjoy subject to GDPR=" + gdprApplicability);
 		}
 	}
@@ -81,11 +66,8 @@ namespace GoogleMobileAds.Android.Mediation.UnityAds
 	{
 		public static UnityAdsClient Instance { get; } = new UnityAdsClient();
 
-		public bool? GDPRConsent { get; private set; }
-
 		public void SetGDPRConsentMetaData(bool consent)
 		{
-			GDPRConsent = consent;
 			Engine.Record("ad", "consent UnityAds GDPR consent=" + consent);
 		}
 	}
