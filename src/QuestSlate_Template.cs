@@ -31,8 +31,9 @@ public class QuestSlate_Template : MonoBehaviour
         int goal = 0;
         foreach (QuestCondition c in quest.Conditions)
         {
-            if (c.isConditionHidden || !c.isConditionHasProgress) continue;
+            if (c.isConditionHidden) continue;
             if (goal == 0) goal = c.GetIntMax();
+            if (!c.isConditionHasProgress) continue;
             int current = quest.isCompleted ? c.GetIntMax() : Mathf.Min(c.GetIntCurrent(), c.GetIntMax());
             progress += (progress.Length > 0 ? "  " : string.Empty) + current + "/" + c.GetIntMax();
         }
