@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -34,7 +33,7 @@ public class QuestTests
     static bool Shows(List<string> screen, string part) { return screen.Any(l => Regex.IsMatch(l, "^Canvas/Tutorials/" + part + "[/ ]")); }
 
     // The quest screen's slates, one "title progress [collect]" a quest.
-    static List<string> Quests(Live host)
+    static List<string> Quests(LiveHost host)
     {
         List<string> screen = host.Do("tap QuestButton\nwait 1\nshow\ntap CloseQuestsButton");
         var slates = new List<string>();
@@ -51,7 +50,7 @@ public class QuestTests
     [Fact]
     public void NewProfile_GetsTheStartingQuestsOfTheDatabase_ShownOnTheQuestScreen()
     {
-        using Live host = new Live(HostRun.NewDataFolder());
+        using LiveHost host = new LiveHost(HostRun.NewDataFolder());
         List<string> screen = host.Do("wait 8\ntap OkButton\ntap PlayButton\nwait 3\ntap QuestButton\nwait 1\nshow");
         Assert.Contains(screen, l => l.EndsWith("QuestList/QuestSlate3/Description text=\"Share the game 1 time\""));
         Assert.Equal(new[] { "Little help 0/1", "Word hunter 0/3", "Tell a friend ", "Shopper " }, Quests(host)); // Shopper: the game uses the store
@@ -69,7 +68,7 @@ public class QuestTests
             File.Copy(f, Path.Combine(Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(bin, Path.GetRelativePath(from, f)))).FullName, Path.GetFileName(f)));
         string economy = Path.Combine(bin, "Data", "Resources", "EconomySettings.json");
         File.WriteAllText(economy, File.ReadAllText(economy).Replace("\"UseIAP\": true", "\"UseIAP\": false"));
-        using (Live host = new Live(data, bin)) host.Do("wait 8");
+        using (LiveHost host = new LiveHost(data, bin)) host.Do("wait 8");
         Assert.Equal(new[] { 1, 2, 3 }, Profile(data)["Quests"]["_ActiveQuestList"].AsArray().Select(q => (int)q["_ID"]));
     }
 
@@ -77,7 +76,7 @@ public class QuestTests
     public void HintQuest_CompletesOnTheHint_TheQuestTutorialsLeadToCollect_WhichPaysOnce()
     {
         string data = Player(1, "Tutorial0", "Tutorial1", "ShareTutorial");
-        using (Live host = new Live(data))
+        using (LiveHost host = new LiveHost(data))
         {
             host.Do("wait 8\ntap PlayButton\nwait 3"); // level 2, its hint tutorial
             List<string> screen = host.Do("tap HintButton\nwait 3\nshow");
@@ -95,7 +94,7 @@ public class QuestTests
             Assert.False(Shows(screen, "TutorialQuest2_Portrait"));
             Assert.DoesNotContain(screen, l => l.Contains("/CollectQuest"));
         }
-        using Live again = new Live(data);
+        using LiveHost again = new LiveHost(data);
         Assert.Contains("\"125\"", Money(again.Do("wait 8\ntap PlayButton\nwait 4\nshow")));
         Assert.DoesNotContain(Quests(again), q => q.EndsWith("collect")); // collected for good
     }
@@ -104,37 +103,37 @@ public class QuestTests
     public void Conditions_AreValidatedOnTheirGameFlowEvents_AndShowTheirProgress()
     {
         string data = Player(0, "Tutorial0", "Tutorial1", "TutorialHint", "TutorialQuest1", "TutorialQuest2", "ShareTutorial");
-        using (Live host = new Live(data))
+        using (LiveHost host = new LiveHost(data))
         {
             host.Do("wait 8\ntap PlayButton\nwait 3");
-            host.Solve("SUNFLOWER");
+            Solve(host, "SUNFLOWER");
             host.Do("tap HintButton\nwait 2"); // level 2: the hint quest opens "On your own"
-            host.Solve("RAINBOW");
-            host.Solve("APPLE");
+            Solve(host, "RAINBOW");
+            Solve(host, "APPLE");
             List<string> quests = Quests(host); // level 4 started: 3 levels won
             Assert.Contains("Word hunter 3/3 collect", quests); // LEVELS, on session start
             Assert.Contains("On your own 1/2", quests); // NOHINTLEVELS, before the finish: level 2 had a hint
             Assert.Contains("Daily player 1/2", quests); // PLAY, validated when its quest opened
-            host.Solve("HOUSE");
+            Solve(host, "HOUSE");
             quests = Quests(host);
             Assert.Contains("On your own 2/2 collect", quests);
             Assert.Contains("Explorer 4/6", quests); // TILE, the level reached
             Assert.Contains("Polyglot 0/1", quests);
         }
         EditProfile(data, p => p["Quests"]["list_play"][0]["LastDayOfTheYearPlayed"] = DateTime.Now.DayOfYear % 365 + 1);
-        using (Live host = new Live(data))
+        using (LiveHost host = new LiveHost(data))
         {
             host.Do("wait 8\ntap PlayButton\nwait 3"); // the menu on another day
             List<string> quests = Quests(host);
             Assert.Contains("Daily player 2/2 collect", quests);
             string rush = quests.Single(q => q.StartsWith("Speedy "));
-            host.Solve("WATER"); // level 6 opens with the rate and tired-of-ads popups
+            Solve(host, "WATER"); // level 6 opens with the rate and tired-of-ads popups
             quests = Quests(host);
             Assert.Contains("Explorer 5/6", quests);
             Assert.Contains("Speedy " + (int.Parse(rush.Substring(7, 1)) + 1) + "/3", quests); // RUSH, before the finish
 
             host.Do("tap NoButton\nwait 1\ntap CloseButton\nwait 1\ntap SettingsButton\nwait 1\ntap Lang_ES\nwait 2\ntap BackButton\nwait 4\ntap PlayButton\nwait 4");
-            host.Solve("GIRASOL"); // a level in a second language
+            Solve(host, "GIRASOL"); // a level in a second language
             Assert.Contains("Políglota 1/1 collect", Quests(host));
         }
     }
@@ -143,19 +142,19 @@ public class QuestTests
     public void Level1_RunsTutorial0ThenTutorial1_Level2TheHintTutorial_NoneShownAgainOnceCompleted()
     {
         string data = HostRun.NewDataFolder();
-        using (Live host = new Live(data))
+        using (LiveHost host = new LiveHost(data))
         {
             List<string> screen = host.Do("wait 8\ntap OkButton\ntap PlayButton\nwait 3\nshow");
             Assert.True(Shows(screen, "Tutorial0_Portrait/FinishPanel/FinishTutorial") && !Shows(screen, "Tutorial1_Portrait"));
             screen = host.Do("tap FinishTutorial\nwait 2\nshow");
             Assert.True(Shows(screen, "Tutorial1_Portrait/FinishPanel/FinishTutorial") && !Shows(screen, "Tutorial0_Portrait"));
         }
-        using (Live host = new Live(data))
+        using (LiveHost host = new LiveHost(data))
         {
             List<string> screen = host.Do("wait 8\ntap PlayButton\nwait 2\nshow");
             Assert.True(Shows(screen, "Tutorial1_Portrait") && !Shows(screen, "Tutorial0_Portrait"));
             host.Do("tap FinishTutorial\nwait 1");
-            host.Solve("SUNFLOWER");
+            Solve(host, "SUNFLOWER");
             screen = host.Do("show");
             Assert.True(Shows(screen, "TutorialHint_Portrait/Arrow") && !Shows(screen, "Tutorial1_Portrait"));
             screen = host.Do("tap HintButton\nwait 2\nshow");
@@ -168,21 +167,21 @@ public class QuestTests
     public void ShareTutorial_StartsAfter3Seconds_AndIsMarkedCompletedWhenItEnds()
     {
         string data = Player(0, "Tutorial0", "Tutorial1");
-        using (Live host = new Live(data))
+        using (LiveHost host = new LiveHost(data))
         {
             Assert.False(Shows(host.Do("wait 8\ntap PlayButton\nwait 2\nshow"), "ShareTutorial"));
             Assert.True(Shows(host.Do("wait 1.5\nshow"), "ShareTutorial/Focus/TutorialShareButton"));
             Assert.False(Shows(host.Do("tap FinishTutorial\nwait 2\nshow"), "ShareTutorial"));
         }
         Assert.Contains("ShareTutorial", Profile(data)["_TutorialsCompleted"].AsArray().Select(t => (string)t));
-        using (Live host = new Live(data))
+        using (LiveHost host = new LiveHost(data))
             Assert.False(Shows(host.Do("wait 8\ntap PlayButton\nwait 5\nshow"), "ShareTutorial"));
     }
 
     [Fact]
     public void TurningTheScreen_RestartsTheTutorialInTheOtherOrientation()
     {
-        using Live host = new Live(HostRun.NewDataFolder());
+        using LiveHost host = new LiveHost(HostRun.NewDataFolder());
         Assert.True(Shows(host.Do("wait 8\ntap OkButton\ntap PlayButton\nwait 3\nshow"), "Tutorial0_Portrait"));
         List<string> screen = host.Do("turn\nwait 2\nshow");
         Assert.True(Shows(screen, "Tutorial0_Landscape/FinishPanel/FinishTutorial") && !Shows(screen, "Tutorial0_Portrait"));
@@ -310,46 +309,18 @@ public class QuestTests
         Assert.True(ofFirst.GetIntMax() == 1 && ofFirst.GetIntCurrent() == 0 && ofSecond.GetIntMax() == 3 && ofSecond.GetIntCurrent() == 1);
     }
 
-    // The host driven a command at a time (HostRun's process), for screens read before the next input:
-    // Do returns what the commands printed; Solve types a word on the shuffled keyboard and continues.
-    sealed class Live : IDisposable
+    // Types a word on the shuffled keyboard (LiveHost, one command at a time) and continues.
+    static void Solve(LiveHost host, string word)
     {
-        readonly Process p;
-        int n;
-
-        public Live(string data, string bin = null)
+        for (int left = word.Length; left > 0; left--)
         {
-            bin ??= AppContext.BaseDirectory;
-            var info = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, WorkingDirectory = bin };
-            foreach (string a in new[] { Path.Combine(bin, "Host.dll"), "--data", data }) info.ArgumentList.Add(a);
-            p = Process.Start(info);
-            p.BeginErrorReadLine(); // the log, unread
+            List<string> screen = host.Do("show");
+            int box = screen.Where(l => Regex.IsMatch(l, "^Canvas/Preview/Box\\d+ ")).ToList().FindIndex(l => l.EndsWith("empty_box"));
+            if (box < 0) break;
+            Match key = screen.Select(l => Regex.Match(l, "^Canvas/Keyboard/(Key\\d+)/Back sprite=[gpob]_" + word[box] + "$")).FirstOrDefault(m => m.Success) ?? throw new Exception(word + ": " + string.Join("\n", screen));
+            host.Do("tap " + key.Groups[1].Value + "\nwait 0.7");
         }
-
-        public List<string> Do(string commands)
-        {
-            string mark = "mark" + ++n; // an unknown command, echoed as "? markN" when all before it ran
-            p.StandardInput.Write(commands + "\n" + mark + "\n");
-            p.StandardInput.Flush();
-            var lines = new List<string>();
-            for (string l; (l = p.StandardOutput.ReadLine()) != null && l != "? " + mark;) lines.Add(l);
-            return lines;
-        }
-
-        public void Solve(string word)
-        {
-            for (int left = word.Length; left > 0; left--)
-            {
-                List<string> screen = Do("show");
-                int box = screen.Where(l => Regex.IsMatch(l, "^Canvas/Preview/Box\\d+ ")).ToList().FindIndex(l => l.EndsWith("empty_box"));
-                if (box < 0) break;
-                Match key = screen.Select(l => Regex.Match(l, "^Canvas/Keyboard/(Key\\d+)/Back sprite=[gpob]_" + word[box] + "$")).FirstOrDefault(m => m.Success) ?? throw new Exception(word + ": " + string.Join("\n", screen));
-                Do("tap " + key.Groups[1].Value + "\nwait 0.7");
-            }
-            Do("wait 3\ntap ContinueButton\nwait 4");
-        }
-
-        public void Dispose() { p.StandardInput.Write("quit\n"); p.StandardInput.Close(); p.WaitForExit(); p.Dispose(); }
+        host.Do("wait 3\ntap ContinueButton\nwait 4");
     }
 }
 

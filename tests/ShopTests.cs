@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -20,55 +19,20 @@ public class ShopTests
     static JsonNode Profile(string data) { return JsonNode.Parse(File.ReadAllText(Path.Combine(data, "ProfileFile.dat"))); }
     static int Count(string text, string part) { return Regex.Matches(text, Regex.Escape(part)).Count; }
 
-    // The host run live: Do sends commands and returns what they printed (the host answers "? mark").
-    sealed class Live : IDisposable
+    // Types word into the empty boxes of the level shown, from the keys on screen; waits for the win.
+    static string Solve(LiveHost host, string word)
     {
-        readonly Process p;
-        readonly StringBuilder log = new StringBuilder();
-        public readonly string Data = HostRun.NewDataFolder();
-
-        public Live()
+        string screen = string.Join("\n", host.Do("show"));
+        var keys = Regex.Matches(screen, @"Keyboard/Key(\d+)/Back sprite=\w_(\w)").ToDictionary(m => int.Parse(m.Groups[1].Value), m => m.Groups[2].Value[0]);
+        var taps = new StringBuilder();
+        for (int b = 0; b < word.Length; b++)
         {
-            var info = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
-            foreach (string a in new[] { Path.Combine(AppContext.BaseDirectory, "Host.dll"), "--data", Data }) info.ArgumentList.Add(a);
-            p = Process.Start(info);
-            p.ErrorDataReceived += (s, e) => { lock (log) log.AppendLine(e.Data); };
-            p.BeginErrorReadLine();
+            if (!screen.Contains("Preview/Box" + b + " sprite=empty_box")) continue;
+            int k = keys.First(x => x.Value == word[b]).Key;
+            keys.Remove(k);
+            taps.Append("tap Key" + k + "\nwait 0.5\n");
         }
-
-        public string Log { get { lock (log) return log.ToString(); } }
-
-        public string Do(string commands)
-        {
-            p.StandardInput.Write(commands + "\nmark\n");
-            p.StandardInput.Flush();
-            var output = new StringBuilder();
-            for (string l; (l = p.StandardOutput.ReadLine()) != null && l != "? mark";) output.AppendLine(l);
-            return output.ToString();
-        }
-
-        // Types word into the empty boxes of the level shown, from the keys on screen; waits for the win.
-        public string Solve(string word)
-        {
-            string screen = Do("show");
-            var keys = Regex.Matches(screen, @"Keyboard/Key(\d+)/Back sprite=\w_(\w)").ToDictionary(m => int.Parse(m.Groups[1].Value), m => m.Groups[2].Value[0]);
-            var taps = new StringBuilder();
-            for (int b = 0; b < word.Length; b++)
-            {
-                if (!screen.Contains("Preview/Box" + b + " sprite=empty_box")) continue;
-                int k = keys.First(x => x.Value == word[b]).Key;
-                keys.Remove(k);
-                taps.Append("tap Key" + k + "\nwait 0.5\n");
-            }
-            return Do(taps + "wait 4");
-        }
-
-        public void Dispose()
-        {
-            p.StandardInput.Close();
-            if (!p.WaitForExit(60000)) p.Kill();
-            p.WaitForExit(); // and the log read to its end
-        }
+        return string.Join("\n", host.Do(taps + "wait 4"));
     }
 
     [Fact]
@@ -119,22 +83,22 @@ public class ShopTests
     [Fact]
     public void Ads_BannerAfterTheTutorials_HiddenOnLeaving_TiredOfferAtLevel2_InterstitialAtLevel3()
     {
-        using (var host = new Live())
+        using (var host = new LiveHost(HostRun.NewDataFolder()))
         {
-            string level1 = host.Do(NewPlayerInGame + "show");
+            string level1 = string.Join("\n", host.Do(NewPlayerInGame + "show"));
             Assert.DoesNotContain("ad: banner", level1); // its tutorials play
-            string tutorialsDone = host.Do("tap FinishTutorial\nwait 2\ntap FinishTutorial\nwait 2\nshow");
+            string tutorialsDone = string.Join("\n", host.Do("tap FinishTutorial\nwait 2\ntap FinishTutorial\nwait 2\nshow"));
             Assert.Contains("ad: banner banner-unit 1080x50 at Bottom loaded", tutorialsDone);
             Assert.DoesNotContain("TiredAdsPopUp", tutorialsDone); // one level of two counted
-            host.Solve("SUNFLOWER");
+            Solve(host, "SUNFLOWER");
             // Level 2 and its tutorials (hint, then the quests): the second level counted, the offer shows.
-            string level2 = host.Do("tap ContinueButton\nwait 4\ntap HintButton\nwait 3\ntap QuestButton\nwait 3\ntap CollectQuest1\nwait 2\ntap CloseQuestsButton\nwait 3\nshow");
+            string level2 = string.Join("\n", host.Do("tap ContinueButton\nwait 4\ntap HintButton\nwait 3\ntap QuestButton\nwait 3\ntap CollectQuest1\nwait 2\ntap CloseQuestsButton\nwait 3\nshow"));
             Assert.Contains("ad: banner banner-unit 1080x50 at Bottom hide", level2);
             Assert.DoesNotContain("ad: interstitial interstitial-unit show", level2);
             Assert.Contains("PopUp/AdvancedPopUps/TiredAdsPopUp/Panel/BuyButton", level2);
             host.Do("tap CloseButton\nwait 2");
-            host.Solve("RAINBOW");
-            string level3 = host.Do("tap ContinueButton\nwait 2\nshow");
+            Solve(host, "RAINBOW");
+            string level3 = string.Join("\n", host.Do("tap ContinueButton\nwait 2\nshow"));
             Assert.Contains("ad: interstitial interstitial-unit show", level3);
             int closed = level3.IndexOf("interstitial-unit closed");
             Assert.True(closed >= 0 && closed < level3.IndexOf("Bottom show"), level3); // the banner waits for it
@@ -178,19 +142,19 @@ public class ShopTests
     [Fact]
     public void Analytics_EachReportIsLoggedWithItsValues()
     {
-        var host = new Live();
+        var host = new LiveHost(HostRun.NewDataFolder());
         string money;
         using (host)
         {
             host.Do(NewPlayerInGame + "tap ShareButton\ntap ShareScreenshotButton\nwait 1\ntap FinishTutorial\nwait 2\ntap FinishTutorial\nwait 2");
-            host.Solve("SUNFLOWER");
+            Solve(host, "SUNFLOWER");
             host.Do("tap CollectButton\nwait 4\ntap ContinueButton\nwait 4\ntap HintButton\nwait 3\ntap QuestButton\nwait 3\ntap CloseButton\nwait 2\ntap CloseQuestsButton\nwait 2");
             foreach (string word in new[] { "RAINBOW", "APPLE", "HOUSE", "WATER" })
             {
-                host.Solve(word);
+                Solve(host, word);
                 host.Do("tap ContinueButton\nwait 4");
             }
-            money = host.Do("show").Split('\n').First(l => l.StartsWith("Canvas/TopBar/Money"));
+            money = host.Do("show").First(l => l.StartsWith("Canvas/TopBar/Money"));
             host.Do("tap BackButton\nwait 4");
         }
         string[] expected = { "share kind=url", "share kind=screenshot", "hints count=0 level_id=1", "first_play level_pos=1 level_id=1",
