@@ -15,7 +15,6 @@ static class Program
     static int Main(string[] args)
     {
         string data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".wordgame");
-        EuUserCheck.Country = string.Empty; // the device's country: none (not in the EU) unless --country
         for (int i = 0; i + 1 < args.Length; i += 2)
         {
             switch (args[i])

@@ -1,10 +1,7 @@
 /*
  * Whether the player is in the European Economic Area or the United Kingdom (where the consent
- * question is asked), from the device's region: the DEVICE_COUNTRY environment variable when the
- * host sets it (or the Country the host assigns), else the region of the system's culture.
+ * question is asked), from the device's country, which the host gives (none: not in the EU).
  */
-using System;
-using System.Globalization;
 using System.Linq;
 
 public static class EuUserCheck
@@ -18,7 +15,7 @@ public static class EuUserCheck
     /// <summary>
     /// Código ISO de dos letras del país del dispositivo.
     /// </summary>
-    public static string Country = Environment.GetEnvironmentVariable("DEVICE_COUNTRY") ?? RegionInfo.CurrentRegion.TwoLetterISORegionName;
+    public static string Country = string.Empty;
 
     public static bool isEuUser
     {
