@@ -125,9 +125,10 @@ static class GameScene
         Transform audio = UI.Obj("Audio", p).transform;
         var languages = new SettignsLanguageDictionary_Image();
         Transform langs = UI.Obj("Languages", p).transform;
-        foreach (var (code, language) in new[] { ("EN", SystemLanguage.English), ("ES", SystemLanguage.Spanish), ("FR", SystemLanguage.French),
-            ("DE", SystemLanguage.German), ("PT", SystemLanguage.Portuguese), ("RU", SystemLanguage.Russian) })
+        foreach (var (code, language) in Scenes.Languages)
             languages.Add(language, UI.Button("Lang_" + code, langs, () => s.Button_ChangeLanguage(code)));
+        TButton privacy = UI.Button("PrivacyButton", p, s.UpdateGDPR, "<PRIVACY>");
+        UI.Add<Underline>(privacy.transform.Find("Label").gameObject, ("lineSprite", UI.Sprite("underline")));
         Transform notifications = UI.Obj("Notifications", p).transform;
         popUps.Add("SettingsPopUp", Fill(s, ("UI_Animator", animation), ("lang_Dict", languages),
             ("SoundObject", audio.gameObject), ("SoundOn_Active", Choice(audio, "SoundOn", "<SOUND>", s.Button_Sound, true)),
@@ -136,7 +137,7 @@ static class GameScene
             ("MusicOff_Active", Choice(audio, "MusicOff", "<MUSIC>", s.Button_Music, false)),
             ("NotObject", notifications.gameObject), ("NotOn_Active", Choice(notifications, "NotificationsOn", "<NOTIFICATIONS>", s.Button_Not, true)),
             ("NotOff_Active", Choice(notifications, "NotificationsOff", "<NOTIFICATIONS>", s.Button_Not, false)),
-            ("Privacy_GO", UI.Button("PrivacyButton", p, s.UpdateGDPR, "<PRIVACY>").gameObject),
+            ("Privacy_GO", privacy.gameObject),
             ("Restore_Purchases_GO", UI.Button("RestoreButton", p, s.RestorePurchases, "<RESTORE>").gameObject)));
         UI.Button("CloseButton", p, s.ClosePopUp);
 

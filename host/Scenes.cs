@@ -8,6 +8,8 @@ using UnityEngine.UI;
 static class Scenes
 {
     public const string Splash = "Splash";
+    public static readonly (string code, SystemLanguage language)[] Languages = { ("EN", SystemLanguage.English), ("ES", SystemLanguage.Spanish),
+        ("FR", SystemLanguage.French), ("DE", SystemLanguage.German), ("PT", SystemLanguage.Portuguese), ("RU", SystemLanguage.Russian) };
 
     public static void Register()
     {
@@ -113,7 +115,22 @@ static class Scenes
     {
         Canvas canvas = Canvas("MenuCanvas");
         MenuController_Template menu = canvas.gameObject.AddComponent<MenuController_Template>();
-        UI.Img("Title", canvas.transform, "title");
+        // The title follows the language (one blank sprite a language), with its twinkling stars.
+        GameObject title = UI.Img("Title", canvas.transform, "title").gameObject;
+        title.SetActive(false);
+        var titles = new LocalizationImageSwitcher_Dictionary();
+        foreach (var (code, language) in Languages) titles.Add(language, UI.Sprite("title_" + language));
+        UI.Add<LocalizationImageSwitcher>(title, ("Images", titles));
+        for (int i = 0; i < 3; i++)
+        {
+            GameObject star = UI.Img("Star" + i, title.transform, "star").gameObject;
+            Animator a = star.AddComponent<Animator>();
+            foreach (string parameter in new[] { "giggle", "scale", "shine" })
+                for (int v = 1; v <= 3; v++) a.AddClip(parameter + v, 1, null, parameter + "=" + v);
+            UI.Add<StarAnimatorController>(star, ("myAnimator", a), ("steps", new List<float> { -.5f, .5f }), ("speedMin", .5f));
+        }
+        title.SetActive(true);
+        UI.Obj("Version", canvas.transform).AddComponent<VersionCode>();
         UI.Button("PlayButton", canvas.transform, menu.Play, "<PLAY>");
         GameObject money = UI.Obj("Money", canvas.transform);
         UI.Img("CoinIcon", money.transform, "coin");
