@@ -120,6 +120,7 @@ public class SoundSource : MonoBehaviour {
             if(soundConfig.FadeInTime > 0)
             {
                 soundConfig.FadeInTime = Mathf.Clamp(soundConfig.FadeInTime, 0, soundConfig.Clip.length);
+                AudioVolume = 0f;
                 currentFade = StartCoroutine(_Fade(soundConfig.FadeInTime,wantedVolume));
             }
             else
@@ -156,14 +157,14 @@ public class SoundSource : MonoBehaviour {
 
     public void StopPlaying(float FadeOut, Action OnFinish = null) {
         if (InUse) {
-            var totalClipTime = (1 - AudioSource.time) * LastClipPlayed.Clip.length;
+            var totalClipTime = LastClipPlayed.Clip.length - AudioSource.time;
             FadeOut = Mathf.Clamp(FadeOut, 0, totalClipTime);
 
             if (currentFade != null) {
                 StopCoroutine (currentFade);
                 currentFade = null;
             }
-            currentFade = StartCoroutine(_Fade(FadeOut, AudioVolume, true, delegate ()  {
+            currentFade = StartCoroutine(_Fade(FadeOut, 0, true, delegate ()  {
                 StopPlaying();
                 if(OnFinish != null) OnFinish();
                 LastClipPlayed.FireOnClipFinish();
@@ -208,7 +209,7 @@ public class SoundSource : MonoBehaviour {
                 clipTime = AudioSource.clip.length;
             }
              
-             res = (1 - AudioSource.time) * clipTime;
+             res = clipTime - AudioSource.time;
 
             if (Queue != null && Queue.Count > 0) {
                 foreach (var sc in Queue) {
@@ -231,7 +232,7 @@ public class SoundSource : MonoBehaviour {
                 StopCoroutine (currentFade);
                 currentFade = null;
             }
-            currentFade = StartCoroutine(_Fade(sc.FadeOutTime, AudioVolume, true, null));
+            currentFade = StartCoroutine(_Fade(sc.FadeOutTime, 0, true, null));
             yield return currentFade;
         } else {
             yield return new WaitForSeconds (ClipTime);
@@ -261,35 +262,18 @@ public class SoundSource : MonoBehaviour {
     private IEnumerator _Fade(float time = 0, float volume = 1, bool Out = false, Action OnFadeFinish = null) {
         var timer = 0f;
         var deltaVolume = 0f;
+        var from = AudioVolume;
 
-        if (Out) {
-            volume = AudioVolume;
-        }
-
-        if (!Out) {
-            AudioVolume = 0f;
-        }
-
-        while((!Out && AudioVolume + deltaVolume < volume) || (Out && AudioVolume + deltaVolume > 0)) {
+        while((!Out && AudioVolume + deltaVolume < volume) || (Out && AudioVolume + deltaVolume > volume)) {
             yield return null;
             timer += Time.deltaTime;
 
-            var rel = timer / time;
-            if (Out) {
-                rel = (1 - rel);
-            }
-            var currentVolume = rel * volume;
+            var currentVolume = Mathf.Lerp(from, volume, timer / time);
             deltaVolume = currentVolume - AudioVolume;
             AudioVolume = currentVolume;
         }
         currentFade = null;
-        if (!Out) {
-            AudioVolume = volume;
-        } 
-
-        if (Out) {
-            AudioVolume = 0;
-        }
+        AudioVolume = volume;
 
         if(OnFadeFinish != null)
         {

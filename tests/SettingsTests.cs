@@ -233,6 +233,9 @@ public class SettingsRuleTests
         channel.FadeTo(.2f, .6f);
         Wait(.3f);
         Assert.Equal(.6f, channel.AudioVolume, 3);
+        channel.FadeTo(.2f, .3f); // down, to the level asked
+        Wait(.3f);
+        Assert.Equal(.3f, channel.AudioVolume, 3);
         channel.StopPlaying(.2f, () => stopped = true);
         Wait(.1f);
         Assert.False(stopped);
