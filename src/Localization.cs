@@ -215,6 +215,7 @@ public class Localization
         {"VIE" ,        SystemLanguage.Vietnamese },
         {"ZH-S" ,       SystemLanguage.ChineseSimplified },
         {"ZH-HANS" ,    SystemLanguage.ChineseSimplified },
+        {"ZH-T" ,       SystemLanguage.ChineseTraditional },
         {"ZH-HANT" ,    SystemLanguage.ChineseTraditional },
         {"UNK" ,        SystemLanguage.Unknown },
         // FULLNAME
@@ -633,10 +634,10 @@ public class Localization
 
 
         tsr = tsr.Replace(';', ',');
-        tsr = _Substitute(tsr, list);
 
         // Por los $n
         tsr = System.Text.RegularExpressions.Regex.Unescape(tsr);
+        tsr = _Substitute(tsr, list);
         return tsr;
 
     }
@@ -701,10 +702,10 @@ public class Localization
         }
 
         tsr = tsr.Replace(';', ',');
-        tsr = _Substitute(tsr, list);
 
         // Por los $n
         tsr = System.Text.RegularExpressions.Regex.Unescape(tsr);
+        tsr = _Substitute(tsr, list);
         return tsr;
     }
 
@@ -756,7 +757,7 @@ public class Localization
     public static SystemLanguage StringToLanguage(string LanguageName)
     {
 
-        LanguageName.ToUpper();
+        LanguageName = ToLanguage.ContainsKey(LanguageName) ? LanguageName : LanguageName.ToUpper();
 
         if (ToLanguage.ContainsKey(LanguageName))
         {

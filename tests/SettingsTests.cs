@@ -273,12 +273,13 @@ public class SettingsRuleTests
         finally { SoundSystem.i = null; }
     }
 
-    static void Tables(string template, string child, SystemLanguage selected)
+    static LocalizationPrefs Tables(string template, string child, SystemLanguage selected)
     {
         LocalizationPrefs prefs = ScriptableObject.CreateInstance<LocalizationPrefs>();
         prefs.selectedLanguage = selected;
         prefs.FontFormats = new fontformatWrapper[0];
         Localization.Initialize(prefs, new TextAsset(template), new TextAsset(child));
+        return prefs;
     }
 
     [Fact]
@@ -302,6 +303,23 @@ public class SettingsRuleTests
         Assert.Equal("ONLY_ES", Localization.TranslateNoError("ONLY_ES"));
         Assert.Equal("NOPE", Localization.TranslateNoError("NOPE"));
         Assert.Equal("Hi", Localization.TranslateNoError("HI"));
+    }
+
+    [Fact]
+    public void Localization_LowerCaseCodesAndTraditionalChinese_FindTheirLanguageAndFont()
+    {
+        var fonts = new FontLanguage_Dictionary();
+        fonts.Add(SystemLanguage.ChineseTraditional, new Font { name = "hant" });
+        Tables("KEY,EN,ZH-HANT\nHI,Hi,你好\n", "KEY,EN\n", SystemLanguage.English).FontFormats =
+            new[] { new fontformatWrapper { fonts = fonts, formatAlias = "title" } };
+
+        Assert.Equal(SystemLanguage.Spanish, Localization.StringToLanguage("es"));
+        Assert.Equal(SystemLanguage.English, Localization.StringToLanguage("English"));
+        Localization.ChangeLanguage("zh-hant");
+        Assert.Equal("你好", Localization.Translate("HI"));
+        // The table's language by the code GetAllLanguages gives it.
+        Assert.Equal(new[] { "EN", "ZH-T" }, Localization.GetAllLanguages());
+        Assert.Equal("hant", Localization.Get_Font("ZH-T", "title").name);
     }
 
     [Fact]
