@@ -46,13 +46,13 @@ public class PopUpObject : MonoBehaviour
     void useTitlePanel(Action<GameObject> toDo)
     { if (_TitlePanel != null) toDo?.Invoke(_TitlePanel); }
     void useTitleText(Action<Text> toDo)
-    { if (_TitlePanel.activeSelf && _TitleText != null) toDo?.Invoke(_TitleText); }
+    { if ((_TitlePanel == null || _TitlePanel.activeSelf) && _TitleText != null) toDo?.Invoke(_TitleText); }
     void useContentPanel(Action<GameObject> toDo)
     { if (_ContentPanel != null) toDo?.Invoke(_ContentPanel); }
     void useContentText(Action<Text> toDo)
-    { if (_ContentPanel.activeSelf && _ContentText != null) toDo?.Invoke(_ContentText); }
+    { if ((_ContentPanel == null || _ContentPanel.activeSelf) && _ContentText != null) toDo?.Invoke(_ContentText); }
     void useContentImage(Action<Image> toDo)
-    { if (_ContentPanel.activeSelf && _ContentImage != null) toDo?.Invoke(_ContentImage); }
+    { if ((_ContentPanel == null || _ContentPanel.activeSelf) && _ContentImage != null) toDo?.Invoke(_ContentImage); }
     #endregion
 
     public bool InUse { get { return MainPanel.activeSelf; } }
@@ -77,6 +77,7 @@ public class PopUpObject : MonoBehaviour
             DisableButtons();
             StartCoroutine(ReenableButonsAfter(openingTime));
         }
+        else EnableButtons();
         if (Animator != null && AnimatorControlBool != string.Empty) Animator.SetBool(AnimatorControlBool, true);
     }
 

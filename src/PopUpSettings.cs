@@ -72,7 +72,7 @@ public class PopUpSettings : ScriptableObject {
 	public string CheckPresetName (int index, string newName) {
 		int count = 0; 
 		for (int i = 0; i < Presets.Count; i++) {
-			if (index > 0 && Presets [index] == Presets [i])
+			if (index >= 0 && Presets [index] == Presets [i])
 				continue;
 			string s1 = RemoveNumbers (newName);
 			string s2 = RemoveNumbers (Presets [i].Alias);
@@ -95,7 +95,7 @@ public class PopUpSettings : ScriptableObject {
 	public string CheckPrefabName (int index, string newName) {
 		int count = 0; 
 		for (int i = 0; i < Prefabs.Count; i++) {
-			if (index > 0 && Prefabs [index] == Prefabs [i])
+			if (index >= 0 && Prefabs [index] == Prefabs [i])
 				continue;
 			string s1 = RemoveNumbers (newName);
 			string s2 = RemoveNumbers (Prefabs [i].Alias);

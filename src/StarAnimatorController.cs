@@ -74,6 +74,7 @@ public class StarAnimatorController : MonoBehaviour
         // stars do not pulse in step.
         myAnimator.speed = Random.Range(speedRandomRangeMin, speedRandomRangeMax);
 
+        if (routine != null) StopCoroutine(routine);
         routine = StartCoroutine(_RandomAnimation());
     }
 
@@ -96,7 +97,7 @@ public class StarAnimatorController : MonoBehaviour
         // removed, then -0.5 gives 3.3 and is kept.
         List<float> tSteps = new List<float>(steps);
 
-        while (!allGood)
+        while (!allGood && tSteps.Count > 0)
         {
             int rI = Random.Range(0, tSteps.Count);
             float candidate_step = tSteps[rI];

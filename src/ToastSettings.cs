@@ -111,7 +111,7 @@ public class ToastSettings : ScriptableObject
         var add = 0;
         for (int j = 0; j < Prefabs.Count; j++)
         {
-            if (index > 0 && Prefabs[index] == Prefabs[j]) continue;
+            if (index >= 0 && Prefabs[index] == Prefabs[j]) continue;
             string a = RemoveNumbers(newName);
             string b = RemoveNumbers(Prefabs[j].Alias);
             if (a == b)
