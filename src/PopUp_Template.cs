@@ -41,7 +41,7 @@ public class PopUp_Template : MonoBehaviour
     #region INITIALIZE
     private static void Initialize_Settings(Action callback) //Done Once Per Entire Game
     {
-        PoolGameObject = new GameObject("PopUpPool");
+        if (PoolGameObject == null) PoolGameObject = new GameObject("PopUpPool");
         DontDestroyOnLoad(PoolGameObject);
         PopUp inter = PoolGameObject.GetComponent<PopUp>();
         if (inter == null)
@@ -171,7 +171,7 @@ public class PopUp_Template : MonoBehaviour
         GameObject newPop = GameObject.Instantiate(prefab.Prefab, PoolGameObject.transform);
 
         //Set instance name
-        newPop.name = prefab.Alias + "_PopUp_" + (AmountOfPrefabs[prefab.Alias] + 1);
+        newPop.name = prefab.Alias + "_PopUp_" + AmountOfPrefabs[prefab.Alias];
         return newPop.GetComponent<PopUpObject>();
     }
     #endregion
@@ -202,7 +202,7 @@ public class PopUp_Template : MonoBehaviour
     #region AplicarMetodosDePrefabs
     public static void ShowPopUp(string alias, Action<PopUpResponse> response)
     {
-        PopUpPreset pc = Settings.GetPreset(alias);
+        PopUpPreset pc = GetPreset(alias);
         pc.ResponseCallback = response;
         ShowPopUp(pc);
     }
@@ -287,6 +287,7 @@ public class PopUp_Template : MonoBehaviour
     {  
         if (local == null) { Trace.LogError("PopUp: No hay local!, error gordo..."); return false; }
 
+        if (PrefabsPool == null) return false;
         var theList = PrefabsPool.Values.ToList();
         foreach (var item in theList)
         { 
