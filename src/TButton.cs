@@ -159,6 +159,7 @@ public class TButton : UIBehaviour ,IPointerClickHandler, IPointerDownHandler, I
 
 	private bool destroying;
 	private float old_animator_speed = 1f;
+	private bool old_animator_speed_kept;
 
 	private static void CreateMenuItem()
 	{
@@ -335,7 +336,8 @@ public class TButton : UIBehaviour ,IPointerClickHandler, IPointerDownHandler, I
 			StartCoroutine(_waitfor(waitTime_animator,
 			()=>
 			{
-				old_animator_speed = myAnimator.speed;
+				if (!old_animator_speed_kept) old_animator_speed = myAnimator.speed;
+				old_animator_speed_kept = true;
 				myAnimator.speed = animator_speed;
 				myAnimator.Play(animation_state_name);
 			}));
@@ -365,7 +367,8 @@ public class TButton : UIBehaviour ,IPointerClickHandler, IPointerDownHandler, I
 			StartCoroutine(_waitfor(waitTime_animator_disabled,
 			()=>
 			{
-				old_animator_speed = myAnimator.speed;
+				if (!old_animator_speed_kept) old_animator_speed = myAnimator.speed;
+				old_animator_speed_kept = true;
 				myAnimator.speed = animator_speed_disabled;
 				myAnimator.Play(animation_state_name_disabled);
 			}));
@@ -375,6 +378,7 @@ public class TButton : UIBehaviour ,IPointerClickHandler, IPointerDownHandler, I
 	public void RestoreAnimatorSpeed()
 	{
 		myAnimator.speed = old_animator_speed;
+		old_animator_speed_kept = false;
 	}
 
 	void ChangeImageProperties()
