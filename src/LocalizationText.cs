@@ -76,7 +76,7 @@ public class LocalizationText : Text {
         if (Localization.Initilized) { Translate(); }
         else
         {
-            Localization.AfterInitialize += () => { Translate(); };
+            Localization.AfterInitialize += TranslateAfterInitialize;
         }
 
     }
@@ -84,6 +84,7 @@ public class LocalizationText : Text {
     protected override void OnDisable()
     {
         base.OnDisable();
+        Localization.AfterInitialize -= TranslateAfterInitialize;
         if (Application.isPlaying)
         {
             Localization.OnLanguageChange -= Translate;
@@ -132,6 +133,8 @@ public class LocalizationText : Text {
             ;
         }
 
+
+    void TranslateAfterInitialize() { Translate(); }
 
     public void Translate(SystemLanguage ToLanguage = SystemLanguage.Unknown)
     {

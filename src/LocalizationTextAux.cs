@@ -81,7 +81,7 @@ public class LocalizationImageSwitcher : MonoBehaviour
         }
         else
         {
-            Localization.AfterInitialize += () => { Translate(); };
+            Localization.AfterInitialize += TranslateAfterInitialize;
         }
     }
 
@@ -91,6 +91,7 @@ public class LocalizationImageSwitcher : MonoBehaviour
     /// </summary>
     protected void OnDisable()
     {
+        Localization.AfterInitialize -= TranslateAfterInitialize;
         if (Application.isPlaying)
         {
             Localization.OnLanguageChange -= Translate;
@@ -153,6 +154,8 @@ public class LocalizationImageSwitcher : MonoBehaviour
 
         return img;
     }
+
+    void TranslateAfterInitialize() { Translate(); }
 
     public void Translate(SystemLanguage ToLanguage = SystemLanguage.Unknown)
     {
