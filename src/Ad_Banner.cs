@@ -49,7 +49,7 @@ public class Ad_Banner : Ad_Video
    {
       if (banner != null)
       {
-         Banner_Destroy();
+         banner.Destroy();
          banner = null;
       }
 
@@ -67,11 +67,13 @@ public class Ad_Banner : Ad_Video
       banner.OnAdOpening += CallbackInstance.internalBannerOpeningListener;
       banner.OnAdLoaded += _loadSucessful;
       banner.OnAdFailedToLoad += _loadFailed;
+      banner.OnAdLoaded += (o, e) => editor_loaded = true;
+      banner.OnAdFailedToLoad += (o, e) => _Banner_Shown = false;
    }
 
    protected override bool GetLoaded()
    {
-      return banner != null;
+      return banner != null && editor_loaded;
    }
 
 
@@ -81,7 +83,7 @@ public class Ad_Banner : Ad_Video
       if (NoAds) return;
       Trace.Log("ADS: Checking for BannerShow");
       if (Banner_Shown) { Trace.Log("ADS: Another Banner is Shown"); return; }
-      if (banner == null) { LoadAd(true, 1); return; }
+      if (!is_loaded) { LoadAd(true, 1); return; }
       banner.Show();
       _Banner_Shown = true;
    }

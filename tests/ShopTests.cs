@@ -278,6 +278,30 @@ public class ShopRuleTests
     }
 
     [Fact]
+    public void AdBanner_AFailedLoadIsRetriedAsTold_ThenNeitherLoadedNorShown_SoTheNextShowLoadsIt()
+    {
+        Game(HostRun.NewDataFolder());
+        var callbacks = new GameObject("AdManager").AddComponent<AdManager_Template>();
+        var banner = new GameObject("Banner").AddComponent<Ad_Banner>();
+        banner.Initialize(true, false, BannerAdSize.SmartBanner, GoogleMobileAds.Api.AdPosition.Bottom, "unit", 3, 2f,
+            new GoogleMobileAds.Api.AdRequest.Builder().Build(), callbacks);
+        Engine.Online = false;
+        try
+        {
+            Engine.TakeRecords();
+            banner.LoadAd();
+            Wait(7);
+            Assert.Equal(3, Records("banner unit 1080x50 at Bottom load"));
+            Assert.True(!banner.is_Loading && !banner.is_loaded && !banner.Banner_Shown);
+        }
+        finally { Engine.Online = true; }
+        banner.Banner_Show();
+        Wait(1);
+        Assert.Equal(1, Records("Bottom loaded"));
+        Assert.True(banner.is_loaded && banner.Banner_Shown);
+    }
+
+    [Fact]
     public void AdVideo_OfflineLoadsRetryEveryRetryTimeAsManyTimesAsTold_ZeroMeansForever_AndALoadEndsTheLoop()
     {
         Game(HostRun.NewDataFolder());
