@@ -482,7 +482,7 @@ public class TutorialManager : MonoBehaviour
       //Guardamos el nombre del tutorial
       Tutorial_active = "TutorialQuest2";
       //Activamos el tutorial
-      ActivateTutorial(real_Tutorial_active, target,
+      if (ActivateTutorial(real_Tutorial_active, target,
       null,
       () =>
       {
@@ -494,7 +494,8 @@ public class TutorialManager : MonoBehaviour
            Quest2Target = null;
            //Cuando se termina el tutorial reactivamos el Drageo del Quest Slate
            QuestSlate_Template.NoDrag = false;
-        }, Quest2InitialPointing, Quest2FinalPointing);
+        }, Quest2InitialPointing, Quest2FinalPointing) != null)
+         Player_in_Tutorial = true;
       //Como ya se terminó el tutorial 2 y llamamos a run tutorials podríamos tener al player en Tutorial True
       if (waitforPopupToReRunTutorials != null)
       {

@@ -357,4 +357,27 @@ public class QuestManagerRuleTests
         gf.FireOnMenuSceneLoaded();
         Assert.Equal(1, hint.GetIntCurrent());
     }
+
+    static void Wait(float seconds) { for (float t = 0; t < seconds; t += Engine.FrameTime) Engine.RunFrame(); }
+
+    [Fact]
+    public void QuestTutorial2_OnALaterLevel_IsNotStartedAgainOnceItEnds()
+    {
+        Engine.Start(Path.Combine(AppContext.BaseDirectory, "Data"), HostRun.NewDataFolder());
+        GameObject go = new GameObject("GameFlow");
+        go.SetActive(false);
+        GameFlow gf = go.AddComponent<GameFlow>();
+        GameFlow_Template.i = gf;
+        gf.Profile = new Profile(0);
+        foreach (string t in new[] { "Tutorial0", "Tutorial1", "TutorialHint", "TutorialQuest1" }) gf.Profile.CompleteTutorial(t);
+        gf.CurrentSession = new LevelSession(false, false, false, new LevelParameters { ID = 3 }, 1, 1);
+        Tutorial second = new GameObject("TutorialQuest2_Portrait").AddComponent<Tutorial>();
+        TutorialManager tm = new GameObject("TutorialManager").AddComponent<TutorialManager>();
+        tm.ActivateQuest2Tutorial((RectTransform)new GameObject("CollectQuest1", typeof(RectTransform)).transform, null, null);
+        Wait(0.5f);
+        Assert.True(second.isActive);
+        second.FinishTutorial(); // as a finish button does
+        Wait(1);
+        Assert.False(second.isActive);
+    }
 }
