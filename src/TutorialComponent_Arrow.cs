@@ -205,7 +205,7 @@ public class TutorialComponent_Arrow : TutorialComponent
                 oldPivot = Arrow_RT.pivot;
                 Arrow_RT.SetPivot(new Vector2(.5f, .5f));
             }
-            this.Initial_Alpha = this.Arrow_CG.alpha;
+            this.Initial_Alpha = initialAlpha;
             /* Animacion del Tutorial */
 
             if (!AnimateAlpha_Start)
@@ -220,7 +220,7 @@ public class TutorialComponent_Arrow : TutorialComponent
             }
 
 
-            Initial_Scale = Arrow_RT.localScale;
+            Initial_Scale = initialScale;
             if (!AnimateScale_Start)
             {
                 if (onfinish != null)

@@ -380,4 +380,25 @@ public class QuestManagerRuleTests
         Wait(1);
         Assert.False(second.isActive);
     }
+
+    [Fact]
+    public void TutorialArrow_ComesInToItsOwnAlphaAndScale_AndIsLeftSoEachTimeItRuns()
+    {
+        Engine.Start(Path.Combine(AppContext.BaseDirectory, "Data"), HostRun.NewDataFolder());
+        GameObject arrow = new GameObject("Arrow", typeof(RectTransform));
+        arrow.transform.SetParent(new GameObject("ArrowTutorial", typeof(RectTransform)).transform, false);
+        TutorialComponent_Arrow part = arrow.AddComponent<TutorialComponent_Arrow>();
+        part.Arrow_CG = arrow.AddComponent<CanvasGroup>();
+        part.Arrow_RT = (RectTransform)arrow.transform;
+        part._UsePointing = false;
+        Tutorial tutorial = arrow.transform.parent.gameObject.AddComponent<Tutorial>();
+        for (int run = 1; run <= 2; run++)
+        {
+            tutorial.StartTutorial();
+            Wait(1);
+            Assert.True(part.Arrow_CG.alpha == 1 && part.Arrow_RT.localScale == Vector3.one, "run " + run);
+            tutorial.FinishTutorial();
+            Wait(1);
+        }
+    }
 }
