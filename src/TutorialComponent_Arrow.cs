@@ -256,7 +256,7 @@ public class TutorialComponent_Arrow : TutorialComponent
     {
         if (PointingCoroutine == null)
         {
-            oldAlpha = Arrow_CG.alpha;
+            oldAlpha = Initial_Alpha;
             PointingCoroutine = StartCoroutine(Point(oldAlpha));
         }
     }
