@@ -50,6 +50,7 @@ public abstract class Quest_Template {
         this._Reward = reward;
         this._QuestParent = questParent;
         this._isCollected = false; 
+        this._Conditions = conditions;
     }
 
     public Quest_Template(int id, string type, int tiletoplace, string titlekey, string desckey, int reward, int questParent) {

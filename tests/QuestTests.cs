@@ -283,6 +283,25 @@ public class QuestTests
         Assert.True(quest.isCollected && collected == 1);
     }
 
+    class QuestOf : Quest_Template
+    {
+        public QuestOf(List<QuestCondition> conditions) : base(7, "OPTIONAL", 0, "", "", 10, 0, conditions) { }
+    }
+
+    [Fact]
+    public void AQuestGivenItsConditions_CompletesOnThem_AndAResetStartsThemAgain()
+    {
+        var kill = new QuestCondition_KillEnemies();
+        kill._Re_Set_Parameters(2, 0);
+        QuestOf quest = new QuestOf(new List<QuestCondition> { kill });
+        kill.ValidateNoEvent(P(2));
+        quest.ValidateQuest(kill);
+        Assert.True(quest.isCompleted);
+        quest.ResetQuest();
+        quest.ValidateQuest(kill);
+        Assert.True(!quest.isCompleted && !kill.isCompleted && kill.GetIntCurrent() == 0);
+    }
+
     [Fact]
     public void UniqueIds_TieEachConditionToItsQuest_AcrossSaveAndLoad()
     {
