@@ -958,6 +958,7 @@ public class QuestCondition_KillEnemies : QuestCondition {
     public override void ResetCondition()
     {
         this.progress = 0;
+        base.ResetCondition();
     }
 
 }
