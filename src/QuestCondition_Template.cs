@@ -220,7 +220,7 @@ public abstract class QuestCondition_Template{
                 if(_OnConditionCompleted!=null){
                     _OnConditionCompleted((this) as QuestCondition);
                 }
-            }else{ // si no es valida tambien notificamos. 
+            }else if(!this.MyQuest.isCompleted){ // si no es valida tambien notificamos (salvo con la quest ya completada). 
                 this._isCompleted = false; // Decimos que esta incompleta . 
                 if(_OnConditionDeCompleted!=null){
                     _OnConditionDeCompleted((this) as QuestCondition);
