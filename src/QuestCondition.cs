@@ -527,7 +527,7 @@ public class QuestCondition_twoLanguageLevelsDic : SerializableDictionary<string
 
 class IntEqualityComparer : IEqualityComparer<int> {
 
-    public bool Equals(int x, int y) { return x <= y; }
+    public bool Equals(int x, int y) { return x == y; }
     public int GetHashCode(int obj) { return base.GetHashCode() + obj; }
 }
 
