@@ -45,6 +45,7 @@ public abstract class Share_Template : MonoBehaviour
 
 			string imagePath = Path.Combine(Application.temporaryCachePath, "share.png");
 			File.WriteAllBytes(imagePath, screenImage.EncodeToPNG());
+			Destroy(screenImage);
 
 			new NativeShare()
 				.AddFile(imagePath)
