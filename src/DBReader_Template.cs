@@ -49,15 +49,18 @@ public abstract class DBReader_Template
         {
             Trace.Log("DBReader: (Android) No old BBDD found, copying new one to persistent data");
             WWW loadDB = new WWW("jar:file://" + Application.dataPath + "!/assets/" + DB_FILENAME);
+            float loadStarted = Time.realtimeSinceStartup;
             while (!loadDB.isDone)
             {
-                timerLoop = Time.deltaTime;
+                timerLoop = Time.realtimeSinceStartup - loadStarted;
                 if(timerLoop > 10)
                 {
                     break;
                 }
             }
 
+            if (!loadDB.isDone || !string.IsNullOrEmpty(loadDB.error))
+                throw new IOException("DBReader: the database could not be copied: " + loadDB.error);
             File.WriteAllBytes(filepath, loadDB.bytes);
         }
 
@@ -150,7 +153,7 @@ public abstract class DBReader_Template
 
         while (reader.Read())
         {
-            max = reader.GetInt16(0);
+            if (!reader.IsDBNull(0)) { max = reader.GetInt16(0); }
         }
 
         reader.Close();
@@ -185,7 +188,7 @@ public abstract class DBReader_Template
 
         while (reader.Read())
         {
-            max = reader.GetInt16(0);
+            if (!reader.IsDBNull(0)) { max = reader.GetInt16(0); }
         }
 
         reader.Close();

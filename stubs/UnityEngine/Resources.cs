@@ -114,6 +114,7 @@ namespace UnityEngine
     {
         public byte[] bytes { get; private set; } = new byte[0];
         public bool isDone { get { return true; } }
+        public string error { get; private set; }
 
         public WWW(string url)
         {
@@ -121,6 +122,7 @@ namespace UnityEngine
             if (path.StartsWith("jar:")) path = path.Substring(4).Replace("!/", "/");
             if (path.StartsWith("file://")) path = path.Substring(7);
             if (File.Exists(path)) bytes = File.ReadAllBytes(path);
+            else error = "Couldn't open file " + path;
         }
         public void Dispose() { }
     }
