@@ -328,6 +328,6 @@ public abstract class LevelSession_Template : Data<LevelSession>, ISerialization
 
     public virtual bool PlayerWon()
     {
-       return ResolveBeated() >= GameFlow_Template.i.GB_LevelWonThreshold ;
+       return Beated >= GameFlow_Template.i.GB_LevelWonThreshold ;
     }
 }//LevelSession_Template Class

@@ -398,7 +398,7 @@ public abstract class Profile_Template : Data<Profile> {
     {
         for (Int32 i = 0; i < LevelHistory.Count; i++)
         {
-            if (LevelHistory[i].Beated > gb.LevelWonThreshold && LevelHistory[i].Parameters.ID == levelID)
+            if (LevelHistory[i].Beated >= gb.LevelWonThreshold && LevelHistory[i].Parameters.ID == levelID)
                 return true;
         }
         return false;
