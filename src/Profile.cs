@@ -159,7 +159,7 @@ public class Profile : Profile_Template
         this.history_RU = new List<LevelProfile>(p.history_RU);
         this.history_PT = new List<LevelProfile>(p.history_PT);
 
-        this.DailyGiftSaw = false;
+        this.DailyGiftSaw = p.DailyGiftSaw;
     }
 
     #endregion

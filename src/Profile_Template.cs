@@ -77,10 +77,13 @@ public abstract class Profile_Template : Data<Profile> {
         foreach (LevelProfile level in pt.LevelHistory)
             LevelHistory.Add(new LevelProfile(level));
         this.VersionCode = pt.VersionCode;
-        Quests = new QuestProfile();
-        _NextGiftIndex = 0;
-        CookiesSeen = false;
-        GDPRAnswer = GDPRAnswerEnum.NoAnswer;
+        Quests = pt.Quests;
+        _NextGiftIndex = pt._NextGiftIndex;
+        _LastGivenGiftTime = pt._LastGivenGiftTime;
+        CookiesSeen = pt.CookiesSeen;
+        GDPRAnswer = pt.GDPRAnswer;
+        _TutorialsCompleted = new List<String>(pt.TutorialsCompleted);
+        _firstTimeShare = pt._firstTimeShare;
         Currency = new SerializedCurrencyDictionary(pt.Currency);
         RatePopUpSeen = pt.RatePopUpSeen;
         GameBeated = pt.GameBeated;

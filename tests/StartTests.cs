@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
@@ -151,5 +152,33 @@ public class StartTests
         JsonUtility.FromJsonOverwrite(JsonUtility.ToJson(session), loaded); // what Save writes and Load reads
         Assert.Equal(started, loaded.LevelStarted);
         Assert.Equal(started.AddMinutes(3), loaded.LevelFinished);
+    }
+}
+
+[Collection("GameEngine")]
+public class StartRuleTests
+{
+    readonly string player = HostRun.NewDataFolder();
+
+    public StartRuleTests()
+    {
+        Engine.Start(Path.Combine(AppContext.BaseDirectory, "Data"), player);
+        PlayRuleTests.English();
+        new GameObject("IAPManager").AddComponent<IAPManager>(); // the popups wait for it
+    }
+
+    [Fact]
+    public void ModifyProfile_KeepsTheConsentAnswer_TheGiftAndTutorialState_AndTheQuests()
+    {
+        GameFlow flow = PlayRuleTests.Flow(false);
+        Profile p = new Profile(3) { GDPRAnswer = GDPRAnswerEnum.AnswerYes, CookiesSeen = true, NextGiftIndex = 2, FirstTimeShare = true };
+        p.Currency = new SerializedCurrencyDictionary();
+        p.LastGivenGiftTime = new TimeState(new DateTime(2020, 1, 2));
+        p.CompleteTutorial("Tutorial0");
+        p.Quests.CompletedQuestList.Add(new Quest(7, "PLAY", 0, "T", "D", 0, 25));
+        string before = JsonUtility.ToJson(p);
+
+        flow.ModifyProfile(p);
+        Assert.Equal(before, File.ReadAllText(Path.Combine(player, "ProfileFile.dat")));
     }
 }
