@@ -150,7 +150,7 @@ public abstract partial class GameFlow_Template : MonoBehaviour
     }
     private void OnDestroy()
     {
-        ApplicationIsQuitting = true;
+        if (_instance == this) ApplicationIsQuitting = true; // Un duplicado destruido por ResolveSingleton no es el cierre de la app
     }
     #endregion
     #region Métodos Públicos Rápidos
@@ -433,7 +433,6 @@ public abstract partial class GameFlow_Template : MonoBehaviour
         // Asignar configuración
         ResolveSingleton();
         gameBehaviour = (GameBehaviour)GameBehaviourSettings;
-        RemoteConfigManager_Template.OnUpdated += initi;
         SceneManager.LoadScene(loadingSceneName, LoadSceneMode.Additive);
         Trace.Log("GF: Awake...");
         Toast.Initialize((ToastSettings)ToastSettings);
@@ -449,6 +448,7 @@ public abstract partial class GameFlow_Template : MonoBehaviour
             Trace.Log("GF: No se encuentra Canvas_Template\n¿GameFlow empezó desde Start?. Abortando...");
             return;
         }
+        if (instance != this) return; // Duplicado: ResolveSingleton lo destruye, no inicia nada
 
         SceneManager.activeSceneChanged += SceneChanged;
 

@@ -168,6 +168,21 @@ public class StartRuleTests
     }
 
     [Fact]
+    public void GameFlow_WokenOutsideTheSplashOrTwice_KeepsTheFirst_AndARemoteConfigUpdateStartsNothing()
+    {
+        GameBehaviour settings = ScriptableObject.CreateInstance<GameBehaviour>();
+        settings.SessionPersists = true;
+        GameFlow first = PlayRuleTests.Flow(true, settings), second = PlayRuleTests.Flow(true, settings);
+        Engine.RunFrame(); // the second is destroyed at the frame's end
+        Assert.False(second);
+        Assert.Same(first, GameFlow_Template.i);
+
+        new GameObject("RemoteConfig").AddComponent<RemoteConfigManager>();
+        Engine.RunFrame(); // its start: the values are in
+        Assert.False(File.Exists(Path.Combine(player, "SessionFile.dat")));
+    }
+
+    [Fact]
     public void ModifyProfile_KeepsTheConsentAnswer_TheGiftAndTutorialState_AndTheQuests()
     {
         GameFlow flow = PlayRuleTests.Flow(false);
