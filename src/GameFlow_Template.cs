@@ -732,7 +732,7 @@ public abstract partial class GameFlow_Template : MonoBehaviour
     IEnumerator _disposeSession(bool noUI = false)
     {
         yield return null;
-        SessionDispose(false, false, null);
+        SessionDispose(noUI, true, null);
     }
 
     void CheckVersion()

@@ -142,6 +142,25 @@ public class StartTests
     }
 
     [Fact]
+    public void AFinishedSession_FoundAtTheMenu_GoesToTheProfile_AndItsResultsShow()
+    {
+        string data = HostRun.NewDataFolder();
+        HostRun.Run(data, "wait 8\ntap OkButton\ntap PlayButton\nwait 4\nquit\n");
+        // Level 1 finished and saved so, and the app closed before its results went to the profile.
+        string file = Path.Combine(data, "SessionFile.dat");
+        JsonNode session = JsonNode.Parse(File.ReadAllText(file));
+        session["FinishedSession"] = true;
+        session["_coinsGained"] = 5;
+        session["_powerGained"] = 10;
+        File.WriteAllText(file, session.ToJsonString());
+
+        string screen = HostRun.Run(data, "wait 8\nshow\n");
+        Assert.Contains("TitlePanel/Title text=\"Level results\"", screen);
+        Assert.Contains("ContentPanel/Content text=\"Coins: 5 - Score: 10\"", screen);
+        Assert.Equal(new[] { 1 }, History(data, "EN"));
+    }
+
+    [Fact]
     public void Session_SaveAndLoad_KeepsItsTimes()
     {
         DateTime started = new DateTime(2020, 5, 6, 7, 8, 9, DateTimeKind.Local);
