@@ -68,6 +68,7 @@ public class SingleKeyUI : MonoBehaviour
         if(info.data.KeyBoard_Position != myData.KeyBoard_Position) return;
 
         StopAllCoroutines();
+        rout = null;
 
         myData = info.data;
         // After a removal, the key refreshes after Keys_AnimationTime instead of at once.
