@@ -128,7 +128,7 @@ public class SerializableDictionaryFormat : DrawableDictionaryFormat, IDictionar
 	public Dictionary<string, fontformatWrapper>.Enumerator GetEnumerator()
 	{
 		if (_dict == null)
-			return new Dictionary<string, fontformatWrapper>.Enumerator();
+			return new Dictionary<string, fontformatWrapper>().GetEnumerator();
 		return _dict.GetEnumerator();
 	}
 
