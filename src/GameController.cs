@@ -371,7 +371,7 @@ public class GameController : GameController_Template {
 
 		base.LevelFinished();
 
-		if(lvl%5==0)
+		if(lvl%5==0 && CurrencyManager_Template.i != null && Analytics_Template.i != null)
         {
 			int coins = CurrencyManager_Template.i.GetCurrency("Money");
 			Analytics_Template.i.LevelCoins(lvl, coins);
@@ -473,7 +473,7 @@ public class GameController : GameController_Template {
 				// ole! The same key has been found and will be free
 				hintedPreviewKey.isFree = true;
 				currentSession.PreviewChars[emptyPreviewCharPointer] = hintedPreviewKey;
-				currentSession.KeyboardCharacters_list[hintedPreviewKey.KeyBoard_Position] = hintedPreviewKey;
+				currentSession.KeyboardCharacters_list[currentSession.KeyboardCharacters_list.FindIndex(k => k.KeyBoard_Position == hintedPreviewKey.KeyBoard_Position)] = hintedPreviewKey;
 
 				GEvent_Hint_SameFound info = new GEvent_Hint_SameFound();
 				info.data = hintedPreviewKey;
