@@ -128,12 +128,14 @@ public class HintButtonBlinker : MonoBehaviour
         // When CurrencyManager_Template.i is null the check is skipped and blinking proceeds. With
         // Money at 3 and a cost of 5, nothing changes.
         if (CurrencyManager_Template.i != null &&  CurrencyManager_Template.i.GetCurrency("Money") < RemoteConfigManager.HINT_COST) return;
+        blinkingActive = true;
         BlinkingAnim.gameObject.SetActive(true);
         NotBlinkingAnim.gameObject.SetActive(false);
         myTButton.myAnimator = BlinkingAnim;
     }
     void DeactivateBlinking()
     {
+        blinkingActive = false;
         BlinkingAnim.gameObject.SetActive(false);
         NotBlinkingAnim.gameObject.SetActive(true);
         myTButton.myAnimator = NotBlinkingAnim;

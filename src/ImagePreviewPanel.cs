@@ -91,7 +91,7 @@ public class ImagePreviewPanel : MonoBehaviour
         {
             previewImage1.gameObject.SetActive(false);
             Image1Animating = false;
-            BackPanel.SetActive(false);
+            if (!previewImage2.gameObject.activeSelf) BackPanel.SetActive(false);
         });
     }
     void CloseImage2()
@@ -102,7 +102,7 @@ public class ImagePreviewPanel : MonoBehaviour
         {
             previewImage2.gameObject.SetActive(false);
             Image2Animating = false;
-            BackPanel.SetActive(false);
+            if (!previewImage1.gameObject.activeSelf) BackPanel.SetActive(false);
         });
     }
 }
