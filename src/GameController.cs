@@ -59,7 +59,7 @@ public class GameController : GameController_Template {
 
 		InitializeKeyBoard();
 		InitializePreview();
-		InitiazlieTwoImagesPanel();
+		InitializeTwoImagesPanel();
 
 		// Show Tutorial first
 		bool hasToPlayTutorial = TutorialManager.i.RunTutorials(currentSession.Parameters.ID);
@@ -106,7 +106,7 @@ public class GameController : GameController_Template {
 		info.FireEvent();
 	}
 
-	void InitiazlieTwoImagesPanel() {
+	void InitializeTwoImagesPanel() {
 		GEvent_ImageTwoImagesPanelInitialize info = new GEvent_ImageTwoImagesPanelInitialize();
 		info.Image1Key = currentSession.Parameters.Image1;
 		info.Image2Key = currentSession.Parameters.Image2;
@@ -117,17 +117,17 @@ public class GameController : GameController_Template {
 	public int NextPreviewCharPointer {
 		get {
 			int nextCharPointer = 0;
-			bool noEmptyCharFounded = false;
+			bool pointerFound = false;
 			var chars = currentSession.PreviewChars;
 			for (int i = 0; i < chars.Count; i++) {
 				if (!chars[i].HasValue) {
 					nextCharPointer = i;
-					noEmptyCharFounded = true;
+					pointerFound = true;
 					break;
 				}
 			}
 
-			if (!noEmptyCharFounded) {
+			if (!pointerFound) {
 				nextCharPointer = chars.Count;
 			}
 
@@ -581,7 +581,7 @@ public class GameController : GameController_Template {
     {
 		filled = false;
 		int nextCharPointer = 0;
-		bool noEmptyCharFounded = false;
+		bool pointerFound = false;
 		var chars = currentSession.PreviewChars;
 
 		List<int> listpointer = new List<int>();
@@ -596,7 +596,7 @@ public class GameController : GameController_Template {
 			if (!chars[point].HasValue)
 			{
 				nextCharPointer = point;
-				noEmptyCharFounded = true;
+				pointerFound = true;
 				break;
 			}
             else
@@ -605,14 +605,14 @@ public class GameController : GameController_Template {
 				if (!k.isFree && !currentSession.IsThisKeyOnTheRightSpot(k))
                 {
 					nextCharPointer = point;
-					noEmptyCharFounded = true;
+					pointerFound = true;
 					filled = true;
 					break;
                 }
             }
 		}
 
-		if (!noEmptyCharFounded)
+		if (!pointerFound)
 		{
 			nextCharPointer = chars.Count;
 		}
@@ -623,12 +623,12 @@ public class GameController : GameController_Template {
 	int hint_NextNoFreeKey(out bool filled) {
 		filled = false;
 		int nextCharPointer = 0;
-		bool noEmptyCharFounded = false;
+		bool pointerFound = false;
 		var chars = currentSession.PreviewChars;
 		for (int i = 0; i < chars.Count; i++) {
 			if (!chars[i].HasValue) {
 				nextCharPointer = i;
-				noEmptyCharFounded = true;
+				pointerFound = true;
 				break;
 			}
 			else
@@ -636,14 +636,14 @@ public class GameController : GameController_Template {
 				if(!chars[i].Value.isFree)
                 {
 					nextCharPointer = i;
-					noEmptyCharFounded = true;
+					pointerFound = true;
 					filled = true;
 					break;
                 }
             }
 		}
 
-		if (!noEmptyCharFounded) {
+		if (!pointerFound) {
 			nextCharPointer = chars.Count;
 		}
 
