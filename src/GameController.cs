@@ -217,10 +217,6 @@ public class GameController : GameController_Template {
 			}
 		}
 
-		int Selected_Position = 0;
-
-		Selected_Position = key.Selected_Position;
-
 		KeyData d = currentSession.KeyboardCharacters_list[arrayPointer];
 		d.Selected = false;
 		d.Selected_Position = -1;
@@ -232,7 +228,7 @@ public class GameController : GameController_Template {
 
 		GEvent_KeyRemoved GEData = new GEvent_KeyRemoved();
 		GEData.data = d;
-		GEData.PreviewPosition = Selected_Position;
+		GEData.PreviewPosition = key.Selected_Position;
 		GEData.emptySprite = PreviewEmptySprite;
 		GEData.sprite = GetSpriteFromDictionary(d.ImageKey, d.Char, false);
 		GEData.Description = "GameController: KeyRemoved= " + d.Char
@@ -499,7 +495,6 @@ public class GameController : GameController_Template {
 
 			if (!k.Selected && !k.isFree && k.Char == theLetterNeeded) {
                 KeyData d = currentSession.KeyboardCharacters_list[i];
-				d = currentSession.KeyboardCharacters_list[i];
 				d.isFree = true;
 				d.Selected = true;
 				d.Selected_Position = emptyPreviewCharPointer;
@@ -539,7 +534,6 @@ public class GameController : GameController_Template {
 					// Keep Track of where was this character, to move it on the screen
 					int lastselectedPosition = d.Selected_Position;
 
-					d = currentSession.KeyboardCharacters_list[i];
 					d.isFree = true;
 					d.Selected = true;
 					d.Selected_Position = emptyPreviewCharPointer;
