@@ -185,14 +185,14 @@ public abstract partial class GameFlow_Template : MonoBehaviour
     }
     public bool IsGameScene(string sceneName)
     {
-        bool tmp = sceneName == gameSceneName;
+        bool isGame = sceneName == gameSceneName;
 
-        if (!tmp && CurrentSession != null && !CurrentSession.NewSession)
+        if (!isGame && CurrentSession != null && !CurrentSession.NewSession)
         {
-            tmp = CurrentSession.Parameters.SceneName == sceneName;
+            isGame = CurrentSession.Parameters.SceneName == sceneName;
         }
 
-        return tmp;
+        return isGame;
     }
     protected bool isOtherScene
     {
@@ -540,17 +540,17 @@ public abstract partial class GameFlow_Template : MonoBehaviour
         if (Profile.NewProfile)
         {
             // Idioma
-            bool detectSystemWentOK = true;
+            bool useDefaultLanguage = true;
 
             if (systemAutoDetect)
                 if (Localization.IsLanguagePresent(Application.systemLanguage))
                 {
-                    detectSystemWentOK = false;
+                    useDefaultLanguage = false;
                     Profile.Settings.ChosenLanguage = Application.systemLanguage;
                     Profile.Save();
                     Localization.ChangeLanguage(Application.systemLanguage);
                 }
-            if (detectSystemWentOK)
+            if (useDefaultLanguage)
             {
                 Profile.Settings.ChosenLanguage = defaultLanguage;
                 Profile.Save();
@@ -1072,9 +1072,9 @@ public abstract partial class GameFlow_Template : MonoBehaviour
         else if (levelMode == UnlockLevelModeEnum.AllLevels && GB_UseLevelsMenu)
         {
             int RelativeTile = CurrentSession.Tile;
-            bool sold = Profile.GetHistory_IsTileUnlocked(RelativeTile, gameBehaviour);
+            bool tileUnlocked = Profile.GetHistory_IsTileUnlocked(RelativeTile, gameBehaviour);
 
-            if (!sold)
+            if (!tileUnlocked)
             {
                 HasDiscrepancy = true;
             }
@@ -1082,9 +1082,9 @@ public abstract partial class GameFlow_Template : MonoBehaviour
         else if (levelMode == UnlockLevelModeEnum.AfterFirst && GB_UseLevelsMenu)
         {
             int RelativeTile = CurrentSession.Tile;
-            bool sold = Profile.GetHistory_IsTileUnlocked(RelativeTile, gameBehaviour);
+            bool tileUnlocked = Profile.GetHistory_IsTileUnlocked(RelativeTile, gameBehaviour);
 
-            if (!sold)
+            if (!tileUnlocked)
             {
                 HasDiscrepancy = true;
             }
