@@ -99,8 +99,7 @@ public abstract partial class GameFlow_Template : MonoBehaviour
 
     private static void GenerateTestingInstance()
     {
-        GameObject tmp = new GameObject("_TESTING_GAMEFLOW");
-        _instance = tmp.AddComponent<GameFlow>();
+        _instance = new GameObject("_TESTING_GAMEFLOW").AddComponent<GameFlow>();
         _instance.Profile = new Profile(-1);
         _instance.Profile.ProfileName = "TESTING PROFILE";
         _instance.Profile.NewProfile = false;
@@ -200,8 +199,7 @@ public abstract partial class GameFlow_Template : MonoBehaviour
     }
     public bool IsOtherScene(string sceneName)
     {
-        string s = sceneName;
-        return (s != splashSceneName && s != menuSceneName && s != gameSceneName && s != levelsMenuSceneName);
+        return (sceneName != splashSceneName && sceneName != menuSceneName && sceneName != gameSceneName && sceneName != levelsMenuSceneName);
     }
     #endregion
     #region Has GameBehaviour Data
@@ -456,8 +454,7 @@ public abstract partial class GameFlow_Template : MonoBehaviour
         if (FB.IsInitialized) FB.ActivateApp();
         else FB.Init(delegate() { FB.ActivateApp(); });
 
-        Profile tmp = new Profile(0);
-        if (!tmp.CheckIfFileExists())
+        if (!new Profile(0).CheckIfFileExists())
         {
             RemoteConfigManager_Template.OnUpdated += initi;
             initialized = false;
@@ -740,9 +737,7 @@ public abstract partial class GameFlow_Template : MonoBehaviour
         Profile.UpdateBD = true; // Se actualiza la BD global de todas formas si hay discordancia.
         Trace.Log("GF: Se encontró discordancia de versiones");
 
-        int tmpProfileVersion = Profile.VersionCode + 1;
-
-        for (int i = tmpProfileVersion; i <= VersionCode; i++)
+        for (int i = Profile.VersionCode + 1; i <= VersionCode; i++)
         {
             Trace.Log("GF: Adaptando Perfil: " + (i - 1) + " -> " + i);
             AdaptGame(i);
@@ -923,19 +918,14 @@ public abstract partial class GameFlow_Template : MonoBehaviour
     }
     public static bool CheckIfSavedFile(string SAVE_FILE)
     {
-        
-        string save_file = Path.Combine(Application.persistentDataPath, SAVE_FILE);
-        bool _exists = File.Exists(save_file);
-
-        return _exists;
+        return File.Exists(Path.Combine(Application.persistentDataPath, SAVE_FILE));
     }
 
     public static bool DeleteSavedFile(string SAVE_FILE)
     {
         string save_file = Path.Combine(Application.persistentDataPath, SAVE_FILE);
-        bool _exists = CheckIfSavedFile(SAVE_FILE);
 
-        if (_exists)
+        if (CheckIfSavedFile(SAVE_FILE))
         {
             File.Delete(save_file);
             return true;
