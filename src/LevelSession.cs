@@ -51,8 +51,7 @@ public class LevelSession: LevelSession_Template
             int wordLength = Parameters.Word.Length;
             List<KeyData?> PreviewChars_List = new List<KeyData?>();
             for(int i = 0; i < wordLength; i++) {
-                KeyData? fetchedLookUp = LookUpKeyData_InSelectedPosition(i);
-                    PreviewChars_List.Add(fetchedLookUp);
+                PreviewChars_List.Add(LookUpKeyData_InSelectedPosition(i));
             }
             return PreviewChars_List;
         }
@@ -212,8 +211,7 @@ public class LevelSession: LevelSession_Template
         if(NewSession)
             return 0;
 
-        float percentaje = 1;
-        return percentaje;
+        return 1;
     }
 
 	public override void StartSession(int level_id, int level = 0,
