@@ -10,7 +10,7 @@ public delegate void BoolChangedEventHandler(bool boolean);
 
 public delegate void ConditionProgressHandler(QuestCondition parameters);
 
-public delegate void FloatChangedEventHandler(float boolean);
+public delegate void FloatChangedEventHandler(float number);
 
 public delegate void GenericHandler();
 
