@@ -72,78 +72,78 @@ public class QuestProfile : QuestProfile_Template {
 
             case "LEVELS":
                 if(q.list_levels == null){q.list_levels = new List<QuestCondition_Levels>(); }
-                QuestCondition_Levels day = new QuestCondition_Levels();
-                q.list_levels.Add(day);
-                return day;
+                QuestCondition_Levels levels = new QuestCondition_Levels();
+                q.list_levels.Add(levels);
+                return levels;
             case "TILE":
                 if(q.list_tile == null){q.list_tile = new List<QuestCondition_Tile>(); }
-                QuestCondition_Tile night = new QuestCondition_Tile();
-                q.list_tile.Add(night);
-                return night;
+                QuestCondition_Tile tile = new QuestCondition_Tile();
+                q.list_tile.Add(tile);
+                return tile;
 
             case "HINT":
                 if(q.list_hint == null){q.list_hint = new List<QuestCondition_Hint>(); }
-                QuestCondition_Hint hi = new QuestCondition_Hint();
-                q.list_hint.Add(hi);
-                return hi;
+                QuestCondition_Hint hint = new QuestCondition_Hint();
+                q.list_hint.Add(hint);
+                return hint;
             case "SHARE":
                 if(q.list_share == null){q.list_share = new List<QuestCondition_Share>(); }
-                QuestCondition_Share capi = new QuestCondition_Share();
-                q.list_share.Add(capi);
-                return capi;
+                QuestCondition_Share share = new QuestCondition_Share();
+                q.list_share.Add(share);
+                return share;
 
             case "SHOP":
                 if(q.list_shop == null){q.list_shop = new List<QuestCondition_Shop>(); }
-                QuestCondition_Shop habicid = new QuestCondition_Shop();
-                q.list_shop.Add(habicid);
-                return habicid;
+                QuestCondition_Shop shop = new QuestCondition_Shop();
+                q.list_shop.Add(shop);
+                return shop;
 
             case "PLAY":
                 if(q.list_play == null){q.list_play = new List<QuestCondition_Play>();}
-                QuestCondition_Play lo = new QuestCondition_Play();
-                q.list_play.Add(lo);
-                return lo;
+                QuestCondition_Play play = new QuestCondition_Play();
+                q.list_play.Add(play);
+                return play;
 
             case "RUSH":
                 if(q.list_rush == null){q.list_rush = new List<QuestCondition_Rush>(); }
-                QuestCondition_Rush proudy = new QuestCondition_Rush();
-                q.list_rush.Add(proudy);
-                return proudy;
+                QuestCondition_Rush rush = new QuestCondition_Rush();
+                q.list_rush.Add(rush);
+                return rush;
 
             case "FLASH":
                 if(q.list_flash == null){q.list_flash = new List<QuestCondition_Flash>();}
-                QuestCondition_Flash hada = new QuestCondition_Flash();
-                q.list_flash.Add(hada);
-                return hada;
+                QuestCondition_Flash flash = new QuestCondition_Flash();
+                q.list_flash.Add(flash);
+                return flash;
             
             case "SUPERFLASH":
                 if(q.list_superflash == null){q.list_superflash = new List<QuestCondition_SuperFlash>();}
-                QuestCondition_SuperFlash duo = new QuestCondition_SuperFlash();
-                q.list_superflash.Add(duo);
-                return duo;
+                QuestCondition_SuperFlash superFlash = new QuestCondition_SuperFlash();
+                q.list_superflash.Add(superFlash);
+                return superFlash;
             case "HIDDEN":
                 if(q.list_hidden == null){q.list_hidden = new List<QuestCondition_Hidden>();}
-                QuestCondition_Hidden ermitaño = new QuestCondition_Hidden();
-                q.list_hidden.Add(ermitaño);
-                return ermitaño;
+                QuestCondition_Hidden hidden = new QuestCondition_Hidden();
+                q.list_hidden.Add(hidden);
+                return hidden;
 
             case "NOHINTLEVELS":
                 if(q.list_nohintlevels == null){q.list_nohintlevels = new List<QuestCondition_NoHintLevels>();}
-                QuestCondition_NoHintLevels trio=new QuestCondition_NoHintLevels();
-                q.list_nohintlevels.Add(trio);
-                return trio;
+                QuestCondition_NoHintLevels noHintLevels=new QuestCondition_NoHintLevels();
+                q.list_nohintlevels.Add(noHintLevels);
+                return noHintLevels;
 
             case "2LANGLEVELS":
                 if(q.list_2Langlevels == null){q.list_2Langlevels = new List<QuestCondition_2LanguageLevels>();}
-                QuestCondition_2LanguageLevels cuscojocus=new QuestCondition_2LanguageLevels();
-                q.list_2Langlevels.Add(cuscojocus);
-                return cuscojocus;
+                QuestCondition_2LanguageLevels twoLangLevels=new QuestCondition_2LanguageLevels();
+                q.list_2Langlevels.Add(twoLangLevels);
+                return twoLangLevels;
 
             case "3LANGLEVELS":
                 if(q.list_3Langlevels == null){q.list_3Langlevels = new List<QuestCondition_3LanguageLevels>();}
-                QuestCondition_3LanguageLevels sistremsDeHabitacio=new QuestCondition_3LanguageLevels();
-                q.list_3Langlevels.Add(sistremsDeHabitacio);
-                return sistremsDeHabitacio;
+                QuestCondition_3LanguageLevels threeLangLevels=new QuestCondition_3LanguageLevels();
+                q.list_3Langlevels.Add(threeLangLevels);
+                return threeLangLevels;
         }
 
         return null;
