@@ -9,11 +9,11 @@ public class testTut : MonoBehaviour
     {
         if (!GameFlow_Template.i.Profile.IsTutorialCompleted("ShareTutorial"))
         {
-            StartCoroutine(asdf());
+            StartCoroutine(StartShareTutorialAfterDelay());
         }
     }
 
-    IEnumerator asdf()
+    IEnumerator StartShareTutorialAfterDelay()
     {
         yield return new WaitForSeconds(3);
 
