@@ -37,8 +37,7 @@ public class QuestManager: QuestManager_Template {
             Trace.Log("QM: Quest Collected! "+quest.Type+"("+quest.ID+") => +"+quest.Reward);
                     bool useAnim = QuestManager_Template.LastQuestButtonClickedByPlayer != null;
                     Vector3? origin = useAnim ? QuestManager_Template.LastQuestButtonClickedByPlayer.position : (Vector3?)null;
-                    int rew = quest.Reward;
-                    CurrencyManager_Template.i.AddCurrency_UpdateUIAnimate("Money", rew, useAnim, origin, null, "singlecoin");
+                    CurrencyManager_Template.i.AddCurrency_UpdateUIAnimate("Money", quest.Reward, useAnim, origin, null, "singlecoin");
         }
 
         public override ValidateParameterHandler GetParametersOfType(string type)
