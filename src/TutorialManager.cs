@@ -366,13 +366,13 @@ public class TutorialManager : MonoBehaviour
                Final.Type = FinalPointing_Type;
                Final.RectTransform = Final_Pointing;
                Final.Transform = Final_Pointing.transform;
-               TutorialComponent_Arrow components = (result.Components.Find(x => x is TutorialComponent_Arrow) as TutorialComponent_Arrow);
+               TutorialComponent_Arrow arrow = (result.Components.Find(x => x is TutorialComponent_Arrow) as TutorialComponent_Arrow);
                //Guardamos el AnimationCurve
-               Initial.Curve = new AnimationCurve(components.InitialPos.Curve.keys);
-               Final.Curve = new AnimationCurve(components.FinalPos.Curve.keys);
+               Initial.Curve = new AnimationCurve(arrow.InitialPos.Curve.keys);
+               Final.Curve = new AnimationCurve(arrow.FinalPos.Curve.keys);
                //Guardamos el Tutorial_Component
-               components.FinalPos = Final;
-               components.InitialPos = Initial;
+               arrow.FinalPos = Final;
+               arrow.InitialPos = Initial;
             }
             //Nos suscribimos al evento para cuando se cambie de orientación y la función que vamos a cortar
 
