@@ -76,7 +76,7 @@ public class QuestCondition_Stars : QuestCondition {
     {
         this.progress = parameters.ParameterInt1;
         if (parameters.ParameterInt1 >= this.Parameter1) {
-            Trace.Log((this.Type + " Condition Cumplida"));
+            Trace.Log(this.Type + " Condition Cumplida");
             return true;
         }
         return false;
@@ -110,7 +110,7 @@ public class QuestCondition_Money : QuestCondition {
     {
         this.progress = parameters.ParameterInt1;
         if (parameters.ParameterInt1 >= this.Parameter1) {
-            Trace.Log((this.Type + " Condition Cumplida"));
+            Trace.Log(this.Type + " Condition Cumplida");
             return true;
         }
         return false;
@@ -154,7 +154,7 @@ public class QuestCondition_Levels : QuestCondition
 
         if (this.CurrentProgress >= this.Parameter1)
         {
-            Trace.Log((this.Type + " Condition Cumplida"));
+            Trace.Log(this.Type + " Condition Cumplida");
             return true;
         }
 
@@ -210,7 +210,7 @@ public class QuestCondition_Flash : QuestCondition
 
         if (this.CurrentProgress >= this.Parameter1)
         {
-            Trace.Log((this.Type + " Condition Cumplida"));
+            Trace.Log(this.Type + " Condition Cumplida");
             return true;
         }
 
@@ -264,7 +264,7 @@ public class QuestCondition_SuperFlash : QuestCondition
 
         if (this.CurrentProgress >= this.Parameter1)
         {
-            Trace.Log((this.Type + " Condition Cumplida"));
+            Trace.Log(this.Type + " Condition Cumplida");
             return true;
         }
 
@@ -319,7 +319,7 @@ public class QuestCondition_Hidden : QuestCondition
 
         if (this.CurrentProgress >= this.Parameter1)
         {
-            Trace.Log((this.Type + " Condition Cumplida"));
+            Trace.Log(this.Type + " Condition Cumplida");
             return true;
         }
 
@@ -372,7 +372,7 @@ public class QuestCondition_Tile : QuestCondition
 
         if (parameters.ParameterInt1 >= this.Parameter1 && parameters.ParameterBool1)
         {
-            Trace.Log((this.Type + " Condition Cumplida"));
+            Trace.Log(this.Type + " Condition Cumplida");
             return true;
         }
 
@@ -408,7 +408,7 @@ public class QuestCondition_Hint : QuestCondition {
         this.CurrentProgress++;
         if (this.CurrentProgress >= this.Parameter1)
         {
-            Trace.Log((this.Type + " Condition Cumplida"));
+            Trace.Log(this.Type + " Condition Cumplida");
             return true;
         }
 
@@ -435,7 +435,7 @@ public class QuestCondition_Share : QuestCondition
     {
         if (parameters.ParameterBool1)
         {
-            Trace.Log((this.Type + " Condition Cumplida"));
+            Trace.Log(this.Type + " Condition Cumplida");
             return true;
         }
 
@@ -456,7 +456,7 @@ public class QuestCondition_Shop : QuestCondition
     {
         if (parameters.ParameterBool1)
         {
-            Trace.Log((this.Type + " Condition Cumplida"));
+            Trace.Log(this.Type + " Condition Cumplida");
             return true;
         }
 
@@ -499,7 +499,7 @@ public class QuestCondition_NoHintLevels : QuestCondition {
         }
 
         if (this.CurrentProgress >= this.Parameter1) {
-            Trace.Log((this.Type + " Condition Cumplida"));
+            Trace.Log(this.Type + " Condition Cumplida");
             return true;
         }
 
@@ -619,7 +619,7 @@ public class QuestCondition_2LanguageLevels : QuestCondition {
 
 
         if (this.CurrentProgress >= this.Parameter1) {
-            Trace.Log((this.Type + " Condition Cumplida"));
+            Trace.Log(this.Type + " Condition Cumplida");
             return true;
         }
 
@@ -723,7 +723,7 @@ public class QuestCondition_3LanguageLevels : QuestCondition {
 
 
         if (this.CurrentProgress >= this.Parameter1) {
-            Trace.Log((this.Type + " Condition Cumplida"));
+            Trace.Log(this.Type + " Condition Cumplida");
             return true;
         }
 
@@ -771,7 +771,7 @@ public class QuestCondition_Play : QuestCondition {
         }
 
         if (this.CurrentProgress >= this.Parameter1) {
-            Trace.Log((this.Type + " Condition Cumplida"));
+            Trace.Log(this.Type + " Condition Cumplida");
             return true;
         }
 
@@ -844,7 +844,7 @@ public class QuestCondition_Rush : QuestCondition, ISerializationCallbackReceive
             HoraDeNivelesPasados.Add(now);
             if (HoraDeNivelesPasados.Count >= this.Parameter1)
             {
-                Trace.Log((this.Type + " Condition Cumplida"));
+                Trace.Log(this.Type + " Condition Cumplida");
                 return true;
             }
             FireOnProgressChange();
@@ -905,11 +905,11 @@ public class QuestCondition_HasSwordEquipped : QuestCondition
     protected override bool Validate_Condition(ValidateParameters parameters)
     {
         if(parameters.ParameterBool1){
-            Trace.Log((this.Type + " Condition Cumplida"));
+            Trace.Log(this.Type + " Condition Cumplida");
             return true;
         }
 
-        Trace.Log((this.Type + " Condition Des-Cumplida"));
+        Trace.Log(this.Type + " Condition Des-Cumplida");
 
         return false;
     }
@@ -945,7 +945,7 @@ public class QuestCondition_KillEnemies : QuestCondition {
 
         if (this.progress >= this.Parameter1)
         {
-            Trace.Log((this.Type + " Condition Cumplida"));
+            Trace.Log(this.Type + " Condition Cumplida");
             return true;
         }
 

@@ -218,12 +218,12 @@ public abstract class QuestCondition_Template{
             if(this.Validate_Condition(parameters)){ // Si es valida esta condicion
                 this._isCompleted = true;
                 if(_OnConditionCompleted!=null){
-                    _OnConditionCompleted((this) as QuestCondition);
+                    _OnConditionCompleted(this as QuestCondition);
                 }
             }else if(!this.MyQuest.isCompleted){ // si no es valida tambien notificamos (salvo con la quest ya completada). 
                 this._isCompleted = false; // Decimos que esta incompleta . 
                 if(_OnConditionDeCompleted!=null){
-                    _OnConditionDeCompleted((this) as QuestCondition);
+                    _OnConditionDeCompleted(this as QuestCondition);
                 }
             }
         }

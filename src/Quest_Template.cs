@@ -251,7 +251,7 @@ public abstract class Quest_Template {
 
             _isCompleted = true;
 
-            Trace.Log(("QM: Quest " + this.Type + " Completed!"));
+            Trace.Log("QM: Quest " + this.Type + " Completed!");
 
             if (this._OnQuestComplete != null)
             {
