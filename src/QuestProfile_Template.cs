@@ -109,7 +109,7 @@ public abstract class QuestProfile_Template {
 
     #region utility protected
     // due to complexity to manage generic <T> methods , let the child user the method
-    protected void AddIfValid(Quest q, QuestCondition cond, List<QuestCondition> result) { if(q.UniqueID == cond.UniqueID) { result.Add(cond); ; } }
+    protected void AddIfValid(Quest q, QuestCondition cond, List<QuestCondition> result) { if(q.UniqueID == cond.UniqueID) { result.Add(cond); } }
     #endregion 
 
 }
