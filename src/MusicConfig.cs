@@ -5,7 +5,7 @@ public class MusicConfig : SoundConfig
 {
     public bool Loop;
 
-    public MusicConfig() : this((AudioClip)null, 1f, 1f, 0, 0, QueueBehaviour.Use_Default, null, LoopBehaviour.Use_Default, null) { }
+    public MusicConfig() : this(null, 1f, 1f, 0, 0, QueueBehaviour.Use_Default, null, LoopBehaviour.Use_Default, null) { }
 
     public MusicConfig(AudioClip clip, float volume, float pitch, float fadein, float fadeout, QueueBehaviour queue,Action onClipFinish, LoopBehaviour loop,string alias) : base(clip,volume,pitch,fadein,fadeout,queue,onClipFinish,alias)
     {
