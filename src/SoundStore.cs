@@ -71,12 +71,12 @@ public class SoundStore : MonoBehaviour
 
     public SoundParity GetAlias(string alias)
     {
-        var foo = GetAllAlias(alias);
-        if (foo == null)
+        var matches = GetAllAlias(alias);
+        if (matches == null)
         {
             return null;
         }
-        return foo.RandomItem();
+        return matches.RandomItem();
     }
 
     public List<SoundParity> GetAllAlias(string alias)
@@ -118,12 +118,12 @@ public class SoundStore : MonoBehaviour
 
     public MusicParity GetMusicAlias(string alias)
     {
-        var foo = GetAllMusicAlias(alias);
-        if (foo == null)
+        var matches = GetAllMusicAlias(alias);
+        if (matches == null)
         {
             return null;
         }
-        return foo.RandomItem();
+        return matches.RandomItem();
     }
 
     public List<MusicParity> GetAllMusicAlias(string alias)
@@ -169,7 +169,7 @@ public static class MusicExtensions
     public static T RandomItem<T>(this List<T> list)
     {
         if (list.Count == 0) return default(T);
-        var g = UnityEngine.Random.Range(0, list.Count);
-        return list[g];
+        var index = UnityEngine.Random.Range(0, list.Count);
+        return list[index];
     }
 }
