@@ -32,12 +32,12 @@ public class SoundSource : MonoBehaviour {
             {
                 return 0;
             }
-            var nn = (AudioSource.volume / myMasterVolume);
-            if(nn == Mathf.Infinity || nn == Mathf.NegativeInfinity)
+            var unscaledVolume = (AudioSource.volume / myMasterVolume);
+            if(unscaledVolume == Mathf.Infinity || unscaledVolume == Mathf.NegativeInfinity)
             {
                 return 0;
             }
-            return Mathf.Clamp01(nn);
+            return Mathf.Clamp01(unscaledVolume);
         }
         set {
             AudioSource.volume = Mathf.Clamp01(myMasterVolume * value);
