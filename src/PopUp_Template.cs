@@ -325,7 +325,7 @@ public class PopUp_Template : MonoBehaviour
     private void OnDisable()
     { if (GameFlow_Template.i) GameFlow_Template.i.OnAndroidBackButtonPress -= CloseAllAdvancedPopUps; }
 
-    void CloseAllAdvancedPopUps(bool asdf)
+    void CloseAllAdvancedPopUps(bool popUpActive)
     {
         var theList = AdvancedPopUp.Values.ToList();
         for (int j = 0; j < theList.Count; j++)
