@@ -96,7 +96,7 @@ public class Underline : MonoBehaviour
     /// <summary>
     /// The translated string is ignored; the layout is read from the text generator instead.
     /// </summary>
-    private void TranslateListener(string stringss)
+    private void TranslateListener(string translatedText)
     {
         StartCoroutine(_waitAfterFrame());
     }
