@@ -69,9 +69,9 @@ public class SoundSystem : SingletonPersistant<SoundSystem>
     /// <summary>
     /// The player's volumes (0 to 1), applied over the master volumes of the settings.
     /// </summary>
-    public void InitializeVolumes(float sound, float musicVolume)
+    public void InitializeVolumes(float soundVolume, float musicVolume)
     {
-        if (SoundVolumeChanged != null) SoundVolumeChanged(settings.masterSoundVolume * sound);
+        if (SoundVolumeChanged != null) SoundVolumeChanged(settings.masterSoundVolume * soundVolume);
         if (MusicVolumeChanged != null) MusicVolumeChanged(settings.masterMusicVolume * musicVolume);
     }
 
