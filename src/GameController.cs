@@ -261,7 +261,7 @@ public class GameController : GameController_Template {
 			playerwoninfo.Description = "GAMECONTROLLER: Launching PrewviewPlayerWon Animation";
 			playerwoninfo.Callback = () =>
 			{
-				PopUp_Template.ShowAdvancedPopUp("WinPanelPopUp");
+				PopUp_Template.ShowAdvancedPopUp(PopUp.WINPANEL_ADV_POPUP);
 				PlayerBlocker.SetActive(false);
 				if (SoundSystem.i != null)
 				{
@@ -646,7 +646,7 @@ public class GameController : GameController_Template {
 
 	public void OpenSettingsPanel() {
 		if (!PopUp_Template.IsAnyPopUpActive()) {
-			PopUp_Template.ShowAdvancedPopUp("SettingsPopUp");
+			PopUp_Template.ShowAdvancedPopUp(PopUp.SETTINGS_ADV_POPUP);
 		}
 	}
 
