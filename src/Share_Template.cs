@@ -38,7 +38,7 @@ public abstract class Share_Template : MonoBehaviour
 			}
 		}
 
-		void method() {
+		void captureAndShare() {
 			Texture2D screenImage = new Texture2D(Width, Height, TextureFormat.RGB24, false);
 			screenImage.ReadPixels(new Rect(x, y, Width, Height), 0, 0);
 			screenImage.Apply();
@@ -71,8 +71,8 @@ public abstract class Share_Template : MonoBehaviour
 				}
 			}
 
-		};
-		StartCoroutine(_afterEndOfFrame(method));
+		}
+		StartCoroutine(_afterEndOfFrame(captureAndShare));
 	}
 
 	protected IEnumerator _afterEndOfFrame(System.Action act)
