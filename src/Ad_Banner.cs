@@ -67,13 +67,13 @@ public class Ad_Banner : Ad_Video
       banner.OnAdOpening += CallbackInstance.internalBannerOpeningListener;
       banner.OnAdLoaded += _loadSucessful;
       banner.OnAdFailedToLoad += _loadFailed;
-      banner.OnAdLoaded += (o, e) => editor_loaded = true;
+      banner.OnAdLoaded += (o, e) => adLoaded = true;
       banner.OnAdFailedToLoad += (o, e) => _Banner_Shown = false;
    }
 
    protected override bool GetLoaded()
    {
-      return banner != null && editor_loaded;
+      return banner != null && adLoaded;
    }
 
 
@@ -110,7 +110,7 @@ public class Ad_Banner : Ad_Video
       {
          banner.Destroy();
          banner = null;
-         editor_loaded = false;
+         adLoaded = false;
       }
    }
 
@@ -124,7 +124,7 @@ public class Ad_Banner : Ad_Video
          _Banner_Shown = false;
          banner.Destroy();
          banner = null;
-         editor_loaded = false;
+         adLoaded = false;
       }
       return base.StopLoading();
 

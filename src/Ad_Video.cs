@@ -17,7 +17,7 @@ public abstract class Ad_Video : MonoBehaviour
 
    protected bool loading;
    protected bool playOnLoad;
-   protected bool editor_loaded;
+   protected bool adLoaded;
 
    protected string GetAdTypeString()
    {
