@@ -53,10 +53,8 @@ public class Ad_Banner : Ad_Video
          banner = null;
       }
 
-      AdSize s = new AdSize(-1, 50);
-
       this.banner = new BannerView(ID,
-                                   s,
+                                   new AdSize(-1, 50),
                                    BannerPosition);
       //Aqui los callbacks aunque no los usemos.
 
