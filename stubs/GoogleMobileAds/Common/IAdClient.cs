@@ -4,10 +4,6 @@
  * template client gives access to the ad's assets by string key. It returns text or image bytes
  * for each key and reports clicks and impressions back.
  */
-#region
-
-#endregion
-
 namespace GoogleMobileAds.Common
 {
 	using GoogleMobileAds.Api;
